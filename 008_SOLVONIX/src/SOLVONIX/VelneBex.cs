@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -13,8 +14,10 @@ namespace SOLVONIX
 {
     public class VelneBex
     {
-        private static string updateUrl = "https://updates.example/check.php?product={0}&currentVersion={1}&ts={2}";
-        private static string updateUrl_beta = "https://updates.example/check-beta.php?product={0}&currentVersion={1}&ts={2}";
+        // UpdateServer in the app.config points both URLs at another server; the written host is the default.
+        private static string updateServer = ConfigurationManager.AppSettings["UpdateServer"] ?? "https://updates.example/";
+        private static string updateUrl = updateServer + "check.php?product={0}&currentVersion={1}&ts={2}";
+        private static string updateUrl_beta = updateServer + "check-beta.php?product={0}&currentVersion={1}&ts={2}";
         private static string SolvonixUpdateBackup = "SolvonixUpdateBackup";
 
         public static event EventHandler<String> OnUpdateProgress;
@@ -103,7 +106,7 @@ namespace SOLVONIX
             string url = String.Format((product.is_beta ? updateUrl_beta : updateUrl),
                 Uri.EscapeDataString(product.name.ToString("G")),
                 Uri.EscapeDataString(product.current_version.ToString()),
-                product.ts);
+                Uri.EscapeDataString(product.ts?.ToString("yyyy-MM-dd HH:mm:ss")??""));
             updateDetails = GetUpdateDetailsForProduct(product, url);
 
 
@@ -113,7 +116,7 @@ namespace SOLVONIX
                 url = String.Format(updateUrl_beta,
                     Uri.EscapeDataString(product.name.ToString("G")),
                     Uri.EscapeDataString(product.current_version.ToString()),
-                    product.ts);
+                    Uri.EscapeDataString(product.ts?.ToString("yyyy-MM-dd HH:mm:ss")??""));
 
 
                 try
