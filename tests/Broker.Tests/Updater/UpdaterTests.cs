@@ -70,7 +70,7 @@ namespace Broker.Tests.Updater
                         catch (Exception ex) when (attempt < 5 && ex.Message.Contains("has exited")) { }
                         catch (Exception ex) { return ex.Message; }
                 }, url);
-                Assert.True(inside == (error == null), (string)error);
+                Assert.True(inside ? error == null : ((string)error).Contains("Nieprawidłowa ścieżka pliku w archiwum"), (string)error);
                 Assert.Equal(inside, File.Exists(Path.Combine(product.Dir, entry)));
             }
         }
