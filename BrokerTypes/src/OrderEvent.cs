@@ -1,0 +1,9 @@
+namespace Broker.BrokerTypes
+{
+    public class OrderEvent
+    {
+        public enum EventType
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Broker.BrokerTypes
+{
+    /// <summary>Why an order could not be imported.</summary>
+    public enum OrderImportError
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Broker.BrokerTypes
+{
+    /// <summary>A progress report passed to BrokerProxy.OnProgres.</summary>
+    public class Progress : EventArgs
+    {
+    }
+}
