@@ -31,12 +31,15 @@ namespace SOLVONIX_Broker
                 ?? new Dictionary<string, string>();
         }
 
-        /// <summary>Stores the given values, keeping the other keys of the file.</summary>
+        /// <summary>Stores the given values, keeping the other keys of the file; an empty value removes its key.</summary>
         internal static void Save(IDictionary<string, string> values)
         {
             var all = Load();
             foreach (var pair in values)
-                all[pair.Key] = pair.Value;
+                if (string.IsNullOrEmpty(pair.Value))
+                    all.Remove(pair.Key);
+                else
+                    all[pair.Key] = pair.Value;
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(all, Formatting.Indented));
         }
@@ -58,7 +61,7 @@ namespace SOLVONIX_Broker
 
         public static bool Exists(string key)
         {
-            return (pageValues != null && pageValues.ContainsKey(key)) || Load().ContainsKey(key);
+            return GetString(key) != null;
         }
 
         public static string GetString(string key)
