@@ -1,4 +1,3 @@
-using BrokerTypes;
 using SOLVONIX;
 using System;
 using System.Collections.Generic;
