@@ -1,12 +1,10 @@
 using Broker;
 using Broker.BrokerTypes;
 using ElmeRio.pl.valrilix;
-using RTConnectorAPI_v1;
 using SOLVONIX_Broker;
 using System;
 using System.Text;
 using System.Windows.Forms;
-using static ElmeRio.Program;
 
 namespace ElmeRio
 {

@@ -1,7 +1,6 @@
 using Broker;
 using Broker.BrokerTypes;
 using ElmeRio.pl.valrilix;
-using RTConnectorAPI_v1;
 using SOLVONIX_Broker;
 using System;
 using System.Collections.Generic;
@@ -300,7 +299,7 @@ namespace ElmeRio
                 var current_batch = service.OrdersList(new OrderQuery()
                 { PageSize = context.max_page_size, Page = page });
 
-                orders.AddRange(current_batch.Where(r => r.Payment != null));
+                orders.AddRange(current_batch.Where(r => r.Delivery != null));
 
                 if (current_batch.Count() < context.max_page_size)
                     break;
