@@ -265,7 +265,7 @@ namespace MeldaRo.MeldaRo
                 ret.AddRange(response);
                 if (response.Count() >= limit)
                 {
-                    offset = limit * i;
+                    offset = limit * (i + 1);
                     continue;
                 }
                 break;
@@ -445,7 +445,7 @@ namespace MeldaRo.MeldaRo
             else
             {
                 // Without a price, the tax marked is_default = "1" in the shop is used.
-                tax_id = Convert.ToInt32(taxes.Where(t => t.is_default == "1").FirstOrDefault().id ?? "0");
+                tax_id = Convert.ToInt32(taxes.Where(t => t.is_default == "1").FirstOrDefault()?.id ?? "0");
             }
 
             // Any existing product or option with the same symbol stops creation. Options are
@@ -620,6 +620,7 @@ namespace MeldaRo.MeldaRo
                     RequestThrottling();
                     var assignProduct = this.stProduct.AssignProductToCategory(new stProduct.AssignProductToCategory()
                     {
+                        _session_hash = session,
                         category_id = cat.ToString(),
                         id = product_id.ToString()
                     });
@@ -804,7 +805,7 @@ namespace MeldaRo.MeldaRo
                     });
                     orders.AddRange(response.Where(o => o.created_at >= modified_from));
                     if (response.Count() < request_limit) break;
-                    offset = i * request_limit;
+                    offset = (i + 1) * request_limit;
                 }
             }
             // An order can come back under several statuses; only its first occurrence is kept.
@@ -986,7 +987,7 @@ namespace MeldaRo.MeldaRo
                 // Single() requires the option to be present exactly once in the parent's cached
                 // list.
                 options.Where(o => o.id == option_id.ToString()).Single().price = price.ToString().Replace(',', '.');
-                min = options.Where(o => Convert.ToDecimal(o.price) > 0).Min(o => Convert.ToDecimal(string.IsNullOrEmpty(o.price) ? "0" : o.price));
+                min = options.Where(o => Convert.ToDecimal(o.price, System.Globalization.CultureInfo.InvariantCulture) > 0).Min(o => Convert.ToDecimal(string.IsNullOrEmpty(o.price) ? "0" : o.price, System.Globalization.CultureInfo.InvariantCulture));
 
                 //gdy ceny opcji są różne - produkt główny nie jest wyświetlany w sklepie, jest tylko opcjami, dlatego należy ustawić mu cenę najniższą, żeby wyświetlał się jako produkt główny
                 // dlatego należy ustawić parent_product też na najtańszej cenie; 
