@@ -60,7 +60,8 @@ namespace MeldaRo
                 price_wholesale_c = Settings.GetString("TelvatroWholesaleC");
                 activity_by_stock = Settings.GetBool("TelvatroActivityByStock");
                 currency_prices = ParseCurrencyPrices(Settings.GetString("TelvatroCurrencyPrices"));
-                max_date_offset = Settings.GetInt("TelvatroMaxDateOffset", default_max_date_offset);
+                if (Settings.Exists("TelvatroMaxDateOffset"))
+                    max_date_offset = Settings.GetInt("TelvatroMaxDateOffset");
                 net_price_recalculation = Settings.GetBool("TelvatroNetPriceRecalculation");
                 get_order_delivery_inpost = Settings.GetBool("TelvatroGetOrderDeliveryInpost");
                 Log_UpdateProductByCode = Settings.GetBool("TelvatroLog_UpdateProductByCode");
