@@ -1,7 +1,4 @@
 using Broker.BrokerTypes;
-using SellasistApi;
-using SellasistApi.Requests;
-using SellasistApi.Responses;
 using System;
 
 namespace Broker.Platforms

@@ -1,8 +1,5 @@
 using Broker;
 using Broker.BrokerTypes;
-using Broker.Exceptions;
-using Broker.Interfaces;
-using Broker.Utils;
 using SellasistClient;
 using SellasistClient.Config;
 using SellasistClient.REST.Types;
