@@ -202,7 +202,7 @@ namespace SellasistClient
         {
             var fields = Execute<List<REST.Types.PriceFields.GetResult>>(NewRequest("additional_price_fields", Method.GET));
             var value = new GetCustomerGroupsCommandResult();
-            value.CustomerGroups = fields.Select(f => new IdNamePair(f.id.ToString(), f.name)).ToList();
+            value.CustomerGroups.AddRange(fields.Select(f => new IdNamePair(f.id.ToString(), f.name)));
             return value;
         }
 
