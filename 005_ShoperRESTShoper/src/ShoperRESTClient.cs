@@ -161,10 +161,9 @@ namespace ShoperREST.Shoper
             List<ShoperREST.Shoper.Types.Orders.List> result = new List<ShoperREST.Shoper.Types.Orders.List>();
             int page_size = 50;
             int max = GetOrderPagesCount(orderStatusIds, page_size);
-            // Pages are read from the last one down to page 0, so the newest orders are collected
-            // first and the loop can stop once limit is reached; page 0 is requested too, the same
-            // page number GetOrderPagesCount uses.
-            for (int current = max; current >= 0; current--)
+            // Pages are read from the last one down to page 1, so the newest orders are collected
+            // first and the loop can stop once limit is reached.
+            for (int current = max; current >= 1; current--)
             {
                 string url = GetCommandUrl("orders");
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
@@ -188,10 +187,9 @@ namespace ShoperREST.Shoper
                     break;
                 }
             }
-            // Take runs before Distinct, so a duplicate across pages still uses up a slot of
-            // limit. With limit 0 or less, Take returns nothing, so the result is empty even
-            // though every page was fetched.
-            return result.Take(limit).Distinct().OrderByDescending(o => o.order_id);
+            // Distinct runs first, so a duplicate across pages does not use up a slot of limit;
+            // with limit 0 or less every order is returned.
+            return result.Distinct().Take(limit > 0 ? limit : result.Count).OrderByDescending(o => o.order_id);
         }
         /// <summary>
         /// Requests page 0 only to read the reported page count for the same status filter and page
@@ -1116,8 +1114,8 @@ namespace ShoperREST.Shoper
             }
             // These entries are written even when no extended price exists, in which case they are
             // sent as null values.
-            stock["stock_price_wholesale"] = GetExtendedPrice(product, ExtendedPriceType.Wholesale);
-            stock["stock_price_special"] = GetExtendedPrice(product, ExtendedPriceType.Special);
+            stock["price_wholesale"] = GetExtendedPrice(product, ExtendedPriceType.Wholesale);
+            stock["price_special"] = GetExtendedPrice(product, ExtendedPriceType.Special);
             if(product.weight.HasValue) stock["weight"] = product.weight;
             parameters["stock"] = stock;
 
@@ -1208,7 +1206,7 @@ namespace ShoperREST.Shoper
                                     .FirstOrDefault()
                                     ?.Element("price")
                                     ?.Value;
-                    decimal? price_net = price_value != null ? Convert.ToDecimal(price_value) : default(decimal?);
+                    decimal? price_net = price_value != null ? Convert.ToDecimal(price_value, System.Globalization.CultureInfo.InvariantCulture) : default(decimal?);
                     if (price_net.HasValue)
                     {
                         Price price_info = new Price();
@@ -1387,8 +1385,6 @@ namespace ShoperREST.Shoper
         public IEnumerable<BulkCommand> ClearProductSpecialPrice(int product_id)
         {
             List<BulkCommand> operations = new List<BulkCommand>();
-            // GetSpecialOffers sends no product filter, so every special offer in the store is
-            // returned and product_id is not applied.
             IEnumerable<ShoperREST.Shoper.Types.SpecialOffers.List> specialoffers = GetSpecialOffers(product_id);
             if (specialoffers.Any())
             {
@@ -1416,6 +1412,7 @@ namespace ShoperREST.Shoper
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("limit", limit.ToString());
                 parameters.Add("page", current.ToString());
+                parameters.Add("filters", String.Format("{{\"product_id\":{0}}}", product_id));
 
                 string raw_response = client.GetCommand(url, parameters);
                 ShoperREST.Shoper.Types.SpecialOffers response_object = REST.Unserialize<ShoperREST.Shoper.Types.SpecialOffers>(raw_response);

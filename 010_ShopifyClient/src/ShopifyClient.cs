@@ -142,7 +142,7 @@ namespace Shopify.Client
                     // positive check below rejects.
                     decimal? compare_price = Convert.ToDecimal(product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice")
                                 .Where(ip => ip.Element("mark").Value == context.compare_price_name)
-                                ?.FirstOrDefault()?.Element("price")?.Value ?? "0");
+                                ?.FirstOrDefault()?.Element("price")?.Value ?? "0", System.Globalization.CultureInfo.InvariantCulture);
                     if (compare_price.HasValue)
                     {
                         if (context.price_mode == Context.PriceMode.brutto)
@@ -218,7 +218,7 @@ namespace Shopify.Client
                         {
                             decimal? compare_price = Convert.ToDecimal(product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice")
                                                     .Where(ip => ip.Element("mark").Value == context.compare_price_name)
-                                                    ?.FirstOrDefault()?.Element("price")?.Value ?? "0");
+                                                    ?.FirstOrDefault()?.Element("price")?.Value ?? "0", System.Globalization.CultureInfo.InvariantCulture);
                             if (compare_price.HasValue)
                             {
                                 if (context.price_mode == Context.PriceMode.brutto)
@@ -381,9 +381,9 @@ namespace Shopify.Client
         {
             GetProductsListCommandResult result = new GetProductsListCommandResult();
 
-            // The cache is replaced before any request. Mappings are added only after every page
-            // has been read.
-            _skuMapping = new List<SkuMapping>();
+            // The cache is replaced only once every page has been read, so a failed load keeps the
+            // previous cache (or none, to be loaded again).
+            var sku_mapping = new List<SkuMapping>();
 
             string next_page = "limit=250&fields=id,variants,title";
             var inventory_items = new List<Types.Inventory.GetInventory.Inventory_Items>();
@@ -419,14 +419,14 @@ namespace Shopify.Client
                         var pl_item = new Broker.BrokerTypes.ProductListItem();
                         pl_item.symbol = inventory_item.sku;
                         pl_item.id = variant.id;
-                        pl_item.is_variant = product.variants.Count() > 0;
+                        pl_item.is_variant = product.variants.Count() > 1;
                         if (pl_item.is_variant)
                         {
                             pl_item.parent_id = product.id;
                             pl_item.model = product.id.ToString();
                         }
 
-                        if (product.title != variant.title && !string.IsNullOrEmpty(variant.title))
+                        if (product.title != variant.title && !string.IsNullOrEmpty(variant.title) && variant.title != "Default Title")
                         {
                             pl_item.name = product.title + " - " + variant.title;
                         }
@@ -435,13 +435,13 @@ namespace Shopify.Client
                             pl_item.name = product.title;
                         }
 
-                        _skuMapping.Add(new SkuMapping(inventory_item.sku, product.id, variant.id, inventory_item.id));
+                        sku_mapping.Add(new SkuMapping(inventory_item.sku, product.id, variant.id, inventory_item.id));
                         result.ProductListItem.Add(pl_item);
                     }
                 }
             }
 
-
+            _skuMapping = sku_mapping;
 
             return result;
         }
@@ -463,23 +463,31 @@ namespace Shopify.Client
             {
                 FilfillOrderRequest fulfillment = new FilfillOrderRequest();
 
-                var items = new FilfillOrderRequest.Fulfillment.LineItemsByFulfillmentOrder();
-                items.fulfillment_order_id = order.id;
-                foreach (var item in order.line_items)
+                // Fulfillments are posted against the order's fulfillment orders and their line ids.
+                var fulfillment_orders = Request<GetFulfillmentOrders>(string.Format("orders/{0}/fulfillment_orders.json", order_id), Method.GET);
+                foreach (var fulfillment_order in fulfillment_orders.fulfillment_orders)
                 {
-                    if (item.fulfillable_quantity > 0)
+                    var items = new FilfillOrderRequest.Fulfillment.LineItemsByFulfillmentOrder();
+                    items.fulfillment_order_id = fulfillment_order.id;
+                    foreach (var item in fulfillment_order.line_items)
                     {
-                        items.fulfillment_order_line_items.Add(new FilfillOrderRequest.Fulfillment.FulfillmentOrderLineItem {
-                            id =  item.id, quantity = item.fulfillable_quantity.Value
-                        });
+                        if (item.fulfillable_quantity > 0)
+                        {
+                            items.fulfillment_order_line_items.Add(new FilfillOrderRequest.Fulfillment.FulfillmentOrderLineItem {
+                                id =  item.id, quantity = item.fulfillable_quantity
+                            });
+                        }
+                    }
+
+                    if (items.fulfillment_order_line_items.Any())
+                    {
+                        fulfillment.fulfillment.line_items_by_fulfillment_order.Add(items);
                     }
                 }
 
-                fulfillment.fulfillment.line_items_by_fulfillment_order.Add(items);
-
-                if (items.fulfillment_order_line_items.Any())
+                if (fulfillment.fulfillment.line_items_by_fulfillment_order.Any())
                 {
-                    var result = Request<string>("fulfillments.json", Method.POST, fulfillment);
+                    var result = Request<JObject>("fulfillments.json", Method.POST, fulfillment);
                 }
             }
         }
@@ -673,7 +681,7 @@ namespace Shopify.Client
                                 d_piece_discount = li.total_discount.Value / position.quantity;
                             }
                             
-                            position.OriginalPrice = position.Price;
+                            position.OriginalPrice = new Price { price_gross = position.Price.price_gross, price_net = position.Price.price_net, vat_rate = position.Price.vat_rate };
 
                             position.Price.price_gross -= Math.Round(d_piece_discount, 2);
                             position.Price.FromGrossToNet(2);
@@ -924,7 +932,7 @@ namespace Shopify.Client
             // Stops after the page on which the collected names, counting repeats, reach 1000.
             // Duplicates and empty names are removed only at the end.
             int limit = 1000;
-            string next_page = "limit=250";
+            string next_page = "status=any&limit=250";
             var collected_methods = new List<string>();
             while (!string.IsNullOrEmpty(next_page))
             {

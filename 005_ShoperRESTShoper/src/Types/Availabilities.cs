@@ -1,0 +1,7 @@
+namespace ShoperREST.Shoper.Types
+{
+    public class Availabilities : PagedList<Availabilities.List>
+    {
+        public class List { }
+    }
+}

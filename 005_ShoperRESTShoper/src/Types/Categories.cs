@@ -1,0 +1,12 @@
+namespace ShoperREST.Shoper.Types
+{
+    public class Categories
+    {
+        public class List : Translatable<Translation>
+        {
+            public int category_id { get; set; }
+        }
+
+        public class CategoriesList : PagedList<List> { }
+    }
+}

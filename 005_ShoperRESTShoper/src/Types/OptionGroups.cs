@@ -1,0 +1,9 @@
+namespace ShoperREST.Shoper.Types
+{
+    public class OptionGroups
+    {
+        public class List { }
+
+        public class OptionGroupsList : PagedList<List> { }
+    }
+}

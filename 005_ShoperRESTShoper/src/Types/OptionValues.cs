@@ -1,0 +1,9 @@
+namespace ShoperREST.Shoper.Types
+{
+    public class OptionValues
+    {
+        public class List { }
+
+        public class OptionValuesList : PagedList<List> { }
+    }
+}

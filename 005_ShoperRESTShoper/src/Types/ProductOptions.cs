@@ -1,0 +1,9 @@
+namespace ShoperREST.Shoper.Types
+{
+    public class ProductOptions
+    {
+        public class List { }
+
+        public class ProductOptionsList : PagedList<List> { }
+    }
+}
