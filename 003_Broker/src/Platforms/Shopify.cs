@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using StorePlatform = global::StorePlatform;
 
 namespace Broker.Platforms
 {
