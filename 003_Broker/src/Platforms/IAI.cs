@@ -1,8 +1,5 @@
 using IAIHTTP;
-using IAIHTTP.com.iai.products.Images;
-using IAIHTTP.com.iai.products.tree;
 using IAIHTTP.IAI;
-using IAIHTTP.Resources.Method;
 using System;
 using System.Collections.Generic;
 using System.Linq;
