@@ -27,8 +27,11 @@ namespace ShoploClient.ShoploRESTClient.Types
             /// </summary>
             public JToken images { get; set; }
 
+            /// <summary>
+            /// The images by id; empty when the product has none.
+            /// </summary>
             [JsonIgnore]
-            public JObject images_jobject { get { return images as JObject; } }
+            public JObject images_jobject { get { return images as JObject ?? new JObject(); } }
         }
 
         public class CategoryRef

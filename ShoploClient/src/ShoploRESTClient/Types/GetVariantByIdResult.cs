@@ -12,6 +12,10 @@ namespace ShoploClient.ShoploRESTClient.Types
         /// </summary>
         public class Variant
         {
+            /// <summary>
+            /// Not sent while 0 (a new variant).
+            /// </summary>
+            [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
             public long id { get; set; }
             public long? product_id { get; set; }
             public string sku { get; set; }
