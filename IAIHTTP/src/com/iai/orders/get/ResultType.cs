@@ -14,7 +14,8 @@ namespace IAIHTTP.com.iai.orders.get
     }
 
     /// <summary>
-    /// Registration flag set by an outside program; the gate sends its text value.
+    /// Registration flag set by an outside program; the gate sends its text value. Item2 is
+    /// "registered": the order has been taken over (imported).
     /// </summary>
     [JsonConverter(typeof(StringEnumConverter))]
     public enum apiFlagType
