@@ -48,10 +48,21 @@ namespace IAIHTTP
                 user_name = Settings.GetString("IAI_UserName");
                 password = Settings.GetString("IAI_Password");
                 stock_id = Settings.GetInt("IAI_StockId");
-                order_source_filter = Settings.GetString("IAI_OrderSourceFilter");
-                stock_update_mode = Settings.GetEnum("IAI_StockUpdateMode", StockUpdateModes.ByQuantity);
+                order_source_filter = PairId("IAI_OrderSourceFilter");
+                StockUpdateModes mode;
+                if (Enum.TryParse(PairId("IAI_StockUpdateMode"), true, out mode)) stock_update_mode = mode;
                 sku_field = Settings.GetEnum("IdFieldShop", SkuFields.SKU);
             }
+        }
+
+        /// <summary>
+        /// The advanced settings are IdNamePair values, stored as {"id":..,"name":..}; their id
+        /// is the value (plain text is taken as it is).
+        /// </summary>
+        static string PairId(string key)
+        {
+            var value = Settings.GetString(key);
+            return value != null && value.TrimStart().StartsWith("{") ? IdNamePair.Parse(value)?.id : value;
         }
     }
 }
