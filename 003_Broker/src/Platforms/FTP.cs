@@ -3,7 +3,6 @@ using Broker.BrokerTypes;
 using FTPClient;
 using FTPClient.Config;
 using FTPClient.FTP;
-using IdNamePair = global::IdNamePair;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
