@@ -79,7 +79,7 @@ namespace Ebay.Client
 		{
 			this.context = context;
 			this.endpoint = endpointProduction;
-			this.EPSServer = EPSServerProduction;
+			this.EPSServer = string.IsNullOrEmpty(context.ServerUrl) ? EPSServerProduction : context.ServerUrl;
 
 			if (context.Localization == Context.ServiceLocalization.PL)
 			{
@@ -312,6 +312,7 @@ namespace Ebay.Client
 				throw new Exception("Błąd API: próbowano pobrać zamówienie '" + sub_id + "', otrzymano '" + orders[0].OrderID + "'");
 			// Uses the same hash as GetOrderList, so the id matches one produced by listing in
 			// this process.
+			MapOrderID(sub_id, sub_id.GetHashCode());
 			return CollectOrder(orders[0], sub_id.GetHashCode());
 		}
 
@@ -631,7 +632,7 @@ namespace Ebay.Client
 
 		public List<IdNamePair> GetPaymentMethods()
 		{
-			string[] names = Enum.GetNames(typeof(PaymentMethodSearchCodeType)).ToArray();
+			string[] names = Enum.GetNames(typeof(BuyerPaymentMethodCodeType)).ToArray();
 			return names.Select(s => new IdNamePair(s, s)).ToList();
 		}
 
@@ -649,7 +650,7 @@ namespace Ebay.Client
 			genericApiContext.Version = "779";
 
 			genericApiContext.SoapApiServerUrl = endpointProduction;
-			genericApiContext.EPSServerUrl = EPSServerProduction;
+			genericApiContext.EPSServerUrl = EPSServer;
 			genericApiContext.SignInUrl = SignInUrlProduction;
 
 			genericApiContext.ApiCredential = new ApiCredential()
