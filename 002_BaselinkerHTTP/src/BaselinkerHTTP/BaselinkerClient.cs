@@ -83,26 +83,27 @@ namespace BaselinkerHTTP
 
         #region Orders
         /// <summary>
-        /// Orders confirmed in the last days_offset days (and unconfirmed ones when
-        /// get_unconfirmed_orders is set), read 100 at a time on id_from until a short page or
-        /// the limit.
+        /// Orders confirmed in the last days_offset days, read 100 at a time, each page starting
+        /// one second after the last order of the previous one, until a short page or the limit.
+        /// With get_unconfirmed_orders the window and the paging go by the date the order was
+        /// added, as unconfirmed orders have no confirmation date.
         /// </summary>
         List<JObject> ReadOrders(int limit)
         {
+            var date_field = context.get_unconfirmed_orders ? "date_add" : "date_confirmed";
             var result = new List<JObject>();
-            long id_from = 0;
+            long from = ToUnix(DateTime.Now.AddDays(-context.days_offset));
             while (result.Count < limit)
             {
                 var page = Call("getOrders", new Dictionary<string, object>
                 {
-                    { "date_confirmed_from", ToUnix(DateTime.Now.AddDays(-context.days_offset)) },
-                    { "get_unconfirmed_orders", context.get_unconfirmed_orders },
-                    { "id_from", id_from }
+                    { context.get_unconfirmed_orders ? "date_from" : "date_confirmed_from", from },
+                    { "get_unconfirmed_orders", context.get_unconfirmed_orders }
                 })["orders"].Cast<JObject>().ToList();
                 result.AddRange(page);
                 if (page.Count < orders_page_size)
                     break;
-                id_from = page.Max(o => (long)o["order_id"]) + 1;
+                from = page.Max(o => (long)o[date_field]) + 1;
             }
             return result.Take(limit).ToList();
         }
@@ -287,7 +288,7 @@ namespace BaselinkerHTTP
                     symbol = ProductSymbol(p),
                     name = (string)p["name"],
                     quantity = (decimal)p["quantity"],
-                    remote_id = (long?)p["product_id"],
+                    remote_id = long.TryParse((string)p["product_id"], out var product_id) ? product_id : (long?)null,
                     remote_line_id = (long?)p["order_product_id"],
                     Price = new Price { price_gross = (decimal)p["price_brutto"], vat_rate = (decimal)p["tax_rate"] }
                 };
@@ -478,7 +479,7 @@ namespace BaselinkerHTTP
             var result = new GetProductsListCommandResult();
             for (int page = 1; page <= context.maxProductPages; page++)
             {
-                var products = (JObject)Call("getInventoryProductsList", new { inventory_id = InventoryId, page })["products"];
+                var products = Call("getInventoryProductsList", new { inventory_id = InventoryId, page })["products"] as JObject ?? new JObject();
                 foreach (var p in products.Properties())
                     result.ProductListItem.Add(new ProductListItem { id = long.Parse(p.Name), symbol = ProductSymbol(p.Name, p.Value), name = (string)p.Value["name"] });
                 if (products.Count < products_page_size)
@@ -494,7 +495,7 @@ namespace BaselinkerHTTP
         public GetProductsCommandResult GetProducts(List<long> product_ids, bool include_descriptions, bool include_images)
         {
             var result = new GetProductsCommandResult();
-            var data = (JObject)Call("getInventoryProductsData", new { inventory_id = InventoryId, products = product_ids })["products"];
+            var data = Call("getInventoryProductsData", new { inventory_id = InventoryId, products = product_ids })["products"] as JObject ?? new JObject();
             var price_group = context.price_groups?.FirstOrDefault()?.id;
             foreach (var product_id in product_ids)
             {
@@ -505,8 +506,8 @@ namespace BaselinkerHTTP
                     continue;
                 }
                 var text = p["text_fields"];
-                var prices = (JObject)p["prices"];
-                var stock = ((JObject)p["stock"]).Properties()
+                var prices = p["prices"] as JObject ?? new JObject();
+                var stock = (p["stock"] as JObject ?? new JObject()).Properties()
                     .Where(s => context.warehouses == null || context.warehouses.Any(w => w.id == s.Name));
                 var product = new Product
                 {
@@ -527,7 +528,7 @@ namespace BaselinkerHTTP
                 if (include_descriptions)
                     product.description = (string)text[context.GetLocalizedFieldName("description")] ?? (string)text["description"];
                 if (include_images)
-                    product.image_urls = ((JObject)p["images"])?.Properties().Select(i => (string)i.Value).ToList() ?? new List<string>();
+                    product.image_urls = (p["images"] as JObject ?? new JObject()).Properties().Select(i => (string)i.Value).ToList();
                 if (context.get_products_extra_fields && !string.IsNullOrEmpty(context.manufacturer_code_extra_field))
                     product.model = (string)p["extra_fields"]?[context.manufacturer_code_extra_field];
                 result.Products.Add(product);

@@ -82,7 +82,7 @@ namespace FTPClient.FTP
                 ?? throw new Exception($"Nie znaleziono pliku zamówienia o ID {orderId}");
             if (!Connected.DownloadBytes(out byte[] bytes, file.FullName))
                 throw new Exception($"Nie udało się pobrać pliku '{file.FullName}'");
-            var rows = ReadCsv(Encoding.UTF8.GetString(bytes));
+            var rows = ReadCsv(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'));
             var doc = new Dokument { FILE = file.Name };
             for (int r = 1; r < rows.Count; r++)
             {
