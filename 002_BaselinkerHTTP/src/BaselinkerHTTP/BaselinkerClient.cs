@@ -45,7 +45,7 @@ namespace BaselinkerHTTP
                     Thread.Sleep(wait);
             }
             last_request = DateTime.Now;
-            using (var wc = new WebClient())
+            using (var wc = new WebClient { Encoding = Encoding.UTF8 })
             {
                 wc.Headers.Add("X-BLToken", context.token ?? "");
                 var form = new NameValueCollection
