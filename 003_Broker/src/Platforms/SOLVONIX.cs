@@ -1,6 +1,7 @@
 using Broker.BrokerCommands;
 using Broker.BrokerTypes;
 using Broker.Config;
+using System;
 using System.Collections.Generic;
 
 namespace Broker.Platforms
@@ -387,6 +388,7 @@ namespace Broker.Platforms
             var command = MakeCommand<SetOrderShippingNumberCommand>();
 
             command.order_id = order_id;
+            command.sub_id = sub_id;
             command.shipping_number = shipping_number;
             command.provider = provider;
 
@@ -510,6 +512,7 @@ namespace Broker.Platforms
             var command = MakeCommand<GetOrderUrlCommand>();
 
             command.Id = order_id;
+            command.sub_id = sub_id;
             command.Execute();
 
             // Same pattern as GetProductUrl: the order link is read from CommandResult.message.
@@ -543,6 +546,31 @@ namespace Broker.Platforms
             command.Execute();
 
             return command.GetResults<JsonResult>();
+        }
+
+        public override GetOrdersCommandResult GetOrdersBySubIdsCommand(List<string> sub_ids, string vat_id_field)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<AdvancedConfigItem> GetAdvancedConfigItems()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override GetStoresCommandResult GetPriceGroups()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<IdNamePair> GetAvailableTags()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override long UploadOrder(Order order)
+        {
+            throw new NotImplementedException();
         }
     }
 }

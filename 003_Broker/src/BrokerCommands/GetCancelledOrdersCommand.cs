@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Broker.BrokerCommands
+{
+    public class GetCancelledOrdersCommand : Command
+    {
+        public int limit;
+        public List<string> order_statuses;
+    }
+}

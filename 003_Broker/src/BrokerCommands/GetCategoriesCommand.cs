@@ -1,0 +1,7 @@
+namespace Broker.BrokerCommands
+{
+    public class GetCategoriesCommand : Command
+    {
+        public int store_id;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Broker.BrokerCommands
+{
+    public class GetEnvitonmentStatusCommand : Command
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Broker.BrokerCommands
+{
+    public class GetOrderUrlCommand : Command
+    {
+        public long Id;
+        public string sub_id;
+    }
+}

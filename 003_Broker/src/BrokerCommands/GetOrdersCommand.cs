@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Broker.BrokerCommands
+{
+    public class GetOrdersCommand : Command
+    {
+        public List<long> order_ids;
+        public string vat_id_field;
+    }
+}
