@@ -23,6 +23,7 @@ namespace Stubs
         static readonly Dictionary<string, Func<string, IStubService>> Services = new Dictionary<string, Func<string, IStubService>>
         {
             { "updates", dir => new Updates(dir) },
+            { "relay", dir => new Relay(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
