@@ -11,7 +11,7 @@ namespace Broker
         /// ts is whole seconds since 1970-01-01 00:00 UTC. A negative value gives a time before
         /// that. A value too large for DateTime throws ArgumentOutOfRangeException from AddSeconds.
         /// </summary>
-        public static DateTime FromUnixTimestamp(long ts)
+        public static DateTime FromUnixTimestamp(this long ts)
         {
             DateTime t = new DateTime(1970, 01, 01, 0, 0, 0,0);
             // The base DateTime has Kind Unspecified, which ToLocalTime treats as UTC. For

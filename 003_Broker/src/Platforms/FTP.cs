@@ -15,7 +15,7 @@ namespace Broker.Platforms
 	/// Adapter that reads order documents through the file client and uploads product files; it
 	/// runs with local scope and keeps order markers on the client side.
 	/// </summary>
-	class FTP : BrokerTypes.BrokerProxy
+	class FTP : BrokerProxy
 	{
 		FTPClient.FTP.FTPClient client;
 		FTPClient.Context context;

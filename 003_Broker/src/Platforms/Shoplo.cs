@@ -763,5 +763,37 @@ namespace Broker.Platforms {
 
 			return result;
 		}
+
+		public override GetOrdersCommandResult GetOrdersBySubIdsCommand(List<string> sub_ids, string vat_id_field) {
+			throw new NotImplementedShoplo("GetOrdersBySubIdsCommand");
+		}
+
+		public override IEnumerable<AdvancedConfigItem> GetAdvancedConfigItems() {
+			throw new NotImplementedShoplo("GetAdvancedConfigItems");
+		}
+
+		public override string GetProductUrl(long product_id, bool is_variant) {
+			throw new NotImplementedShoplo("GetProductUrl");
+		}
+
+		public override string GetOrderUrl(long order_id, string sub_id) {
+			throw new NotImplementedShoplo("GetOrderUrl");
+		}
+
+		public override GetStoresCommandResult GetPriceGroups() {
+			throw new NotImplementedShoplo("GetPriceGroups");
+		}
+
+		public override JsonResult GetContextSettingsCommand() {
+			throw new NotImplementedShoplo("GetContextSettingsCommand");
+		}
+
+		public override IEnumerable<IdNamePair> GetAvailableTags() {
+			throw new NotImplementedShoplo("GetAvailableTags");
+		}
+
+		public override long UploadOrder(Order order) {
+			throw new NotImplementedShoplo("UploadOrder");
+		}
 	}
 }

@@ -343,6 +343,36 @@ namespace Broker.Platforms
             throw new NotImplementedSkyshopException();
         }
 
+        public override string GetProductUrl(long product_id, bool is_variant)
+        {
+            throw new NotImplementedSkyshopException();
+        }
+
+        public override string GetOrderUrl(long order_id, string sub_id)
+        {
+            throw new NotImplementedSkyshopException();
+        }
+
+        public override GetStoresCommandResult GetPriceGroups()
+        {
+            throw new NotImplementedSkyshopException();
+        }
+
+        public override JsonResult GetContextSettingsCommand()
+        {
+            throw new NotImplementedSkyshopException();
+        }
+
+        public override IEnumerable<IdNamePair> GetAvailableTags()
+        {
+            throw new NotImplementedSkyshopException();
+        }
+
+        public override long UploadOrder(Order order)
+        {
+            throw new NotImplementedSkyshopException();
+        }
+
         /// <summary>
         /// The message names the platform through StorePlatform.Skyshop and, in the second form,
         /// the Polish name of the field that was requested.
