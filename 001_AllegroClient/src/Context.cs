@@ -1,4 +1,3 @@
-using BrokerTypes;
 using SOLVONIX;
 using System;
 using System.Collections.Generic;
@@ -14,13 +13,18 @@ namespace AllegroClient
     /// </summary>
     public class Context
     {
-        public enum ProductIdField { ExternalID, EAN }
+        public enum ProductIdField { ExternalId, EAN }
         public enum ServiceType { Production, Sandbox }
         public enum ProductsMode { Offers, Products_Offers }
+        public enum OrderListNoteSources { MessageToSeller, SellerNote }
+        public enum ShippingTaxMode { DefaultRate, FromMaxProductPosition, FromMinProductPosition, FromLastProductPosition }
 
         public string login { get; set; }
         public string access_token { get; set; }
         public string refresh_token { get; set; }
+        public string client_id { get; set; }
+        public string client_secret { get; set; }
+        public string api_url { get; set; } // pusty = host produkcyjny lub sandbox wg serviceType
 
         public StorePlatform storePlatform { get; set; }
         public ServiceType serviceType { get; set; }
@@ -37,6 +41,10 @@ namespace AllegroClient
         public ProductsMode products_mode { get; set; }
         public int? operations_timeout { get; set; }
         public int limit_quantity { get; set; }
+        public OrderListNoteSources order_list_note_source { get; set; }
+        public bool use_default_vat_rate { get; set; }
+        public decimal default_shipping_vat_rate { get; set; }
+        public ShippingTaxMode shipping_tax_mode { get; set; }
 
         public string OfferDefaults_FakturaVat { get; set; }
         public string OfferDefaults_PrzedmiotOferty { get; set; }
@@ -54,7 +62,8 @@ namespace AllegroClient
             { "{item_id}", "ID zamówienia" },
             { "{message_to_seller}", "Wiadomość do sprzedawcy" },
             { "{payment_id}", "ID płatności" },
-            { "{pickup_point}", "Punkt odbioru" }
+            { "{pickup_point}", "Punkt odbioru" },
+            { "{seller_note}", "Notatka sprzedawcy" }
         };
 
         /// <summary>
@@ -72,9 +81,10 @@ namespace AllegroClient
             this.shop_notes = available_shop_notes.First().Key;
             this.show_all_orders = false;
 
-            this.productIdField = ProductIdField.ExternalID;
+            this.productIdField = ProductIdField.ExternalId;
 
             this.default_vat_rate = 23;
+            this.default_shipping_vat_rate = 23;
             this.default_offer_invoice_type = "VAT";
 
             this.limit_quantity = 0;
@@ -86,6 +96,9 @@ namespace AllegroClient
             if (fromSettings)
             {
                 login = Settings.GetString("AllegroLogin");
+                client_id = Settings.GetString("AllegroClientId");
+                client_secret = Settings.GetString("AllegroClientSecret");
+                api_url = Settings.GetString("AllegroApiUrl");
                 serviceType = Settings.GetBool("AllegroSandbox") ? ServiceType.Sandbox : ServiceType.Production;
                 useTokenFile = Settings.GetBool("AllegroUseTokenFile");
                 tokenLifetimeSeconds = Settings.GetInt("AllegroTokenLifetimeSeconds");
@@ -119,6 +132,12 @@ namespace AllegroClient
                 if (!string.IsNullOrEmpty(Settings.GetString("AllegroDefaultVatRate")))
                     default_vat_rate = Settings.GetDecimal("AllegroDefaultVatRate");
 
+                use_default_vat_rate = Settings.GetBool("AllegroUseDefaultVatRate");
+                if (!string.IsNullOrEmpty(Settings.GetString("AllegroDefaultShippingVatRate")))
+                    default_shipping_vat_rate = Settings.GetDecimal("AllegroDefaultShippingVatRate");
+                shipping_tax_mode = Settings.GetEnum("AllegroShippingTaxMode", ShippingTaxMode.DefaultRate);
+                order_list_note_source = Settings.GetEnum("AllegroOrderListNoteSource", OrderListNoteSources.MessageToSeller);
+
                 test_mode = Settings.GetBool("AllegroTestMode");
 
                 pickup_point_as_shipping_address = Settings.GetBool("AllegroPickupPointAsShippingAddress");
@@ -145,6 +164,26 @@ namespace AllegroClient
                         operations_timeout = ot;
                 }
             }
+        }
+
+        /// <summary>
+        /// Base address of the REST API: api_url when set, otherwise the production or sandbox host.
+        /// </summary>
+        public string GetApiUrl()
+        {
+            if (!string.IsNullOrEmpty(api_url))
+                return api_url.TrimEnd('/');
+            return serviceType == ServiceType.Sandbox ? "https://api.allegro.pl.allegrosandbox.pl" : "https://api.allegro.pl";
+        }
+
+        /// <summary>
+        /// OAuth token address; with api_url set it is served under the same address.
+        /// </summary>
+        public string GetAuthUrl()
+        {
+            if (!string.IsNullOrEmpty(api_url))
+                return api_url.TrimEnd('/') + "/auth/oauth/token";
+            return serviceType == ServiceType.Sandbox ? "https://allegro.pl.allegrosandbox.pl/auth/oauth/token" : "https://allegro.pl/auth/oauth/token";
         }
 
         /// <summary>

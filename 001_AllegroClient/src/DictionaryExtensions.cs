@@ -17,7 +17,7 @@ namespace AllegroClient
                 {
                     foreach (var i in p.Value as string[])
                     {
-                        _string.Append($"{p.Key}={i}&");
+                        _string.Append($"{p.Key}={System.Uri.EscapeDataString(i)}&");
                     }
                 }
                 else
