@@ -35,7 +35,7 @@ namespace ErpboxClient
         private static readonly Dictionary<long, string> order_ids_mapping = new Dictionary<long, string>();
 
         private Context context;
-        private List<ApiTypes.MapItem> statuses;
+        private Dictionary<string, List<ApiTypes.MapItem>> maps = new Dictionary<string, List<ApiTypes.MapItem>>();
 
         public ErpboxRestClient(Context context)
         {
@@ -100,7 +100,7 @@ namespace ErpboxClient
 
         public GetOrderListCommandResult GetOrderList(List<string> statuses, int limit)
         {
-            var names = GetStatuses().ToDictionary(s => s.id, s => s.name);
+            var names = GetMap("status").ToDictionary(s => s.id, s => s.name);
             var items = GetOrders(statuses, limit).Select(o =>
             {
                 var item = new OrderListItem
@@ -126,7 +126,8 @@ namespace ErpboxClient
         private List<ApiTypes.Order> GetOrders(List<string> statuses, int limit)
         {
             var orders = new List<ApiTypes.Order>();
-            var filter = string.Concat((statuses ?? new List<string>()).Select(s => "&orderStatusIds[]=" + Uri.EscapeDataString(s)));
+            // status ids are numbers; other values (e.g. "ALL") are not filters
+            var filter = string.Concat((statuses ?? new List<string>()).Where(s => int.TryParse(s, out _)).Select(s => "&orderStatusIds[]=" + s));
             if (context.send_doc_number)
                 filter += "&isOrderDocument=0";
             while (orders.Count < limit)
@@ -150,9 +151,9 @@ namespace ErpboxClient
         public Order GetOrderBySubId(string subId)
         {
             var o = Send<ApiTypes.Order>("GET", $"/rest/api/orders/{subId}/");
-            var status_name = GetStatuses().FirstOrDefault(s => s.id == o.status)?.name ?? o.status.ToString();
-            var platform = o.platformId == null ? null : Send<List<ApiTypes.MapItem>>("GET", "/rest/api/orders/platform/map/").FirstOrDefault(p => p.id == o.platformId);
-            var payment = o.paymentType == null ? null : Send<List<ApiTypes.MapItem>>("GET", "/rest/api/orders/payment/map/").FirstOrDefault(p => p.id == o.paymentType);
+            var status_name = GetMap("status").FirstOrDefault(s => s.id == o.status)?.name ?? o.status.ToString();
+            var platform = o.platformId == null ? null : GetMap("platform").FirstOrDefault(p => p.id == o.platformId);
+            var payment = o.paymentType == null ? null : GetMap("payment").FirstOrDefault(p => p.id == o.paymentType);
 
             var order = new Order
             {
@@ -222,20 +223,24 @@ namespace ErpboxClient
             };
         }
 
-        private List<ApiTypes.MapItem> GetStatuses()
+        /// <summary>
+        /// A dictionary of orders/{name}/map/, read once per client.
+        /// </summary>
+        private List<ApiTypes.MapItem> GetMap(string name)
         {
-            return statuses ?? (statuses = Send<List<ApiTypes.MapItem>>("GET", "/rest/api/orders/status/map/"));
+            if (!maps.ContainsKey(name))
+                maps[name] = Send<List<ApiTypes.MapItem>>("GET", $"/rest/api/orders/{name}/map/");
+            return maps[name];
         }
 
         public GetOrderStatusesCommandResult GetOrderStatuses()
         {
-            return new GetOrderStatusesCommandResult { Statuses = GetStatuses().Select(s => new IdNamePair(s.id.ToString(), s.name)).ToList() };
+            return new GetOrderStatusesCommandResult { Statuses = GetMap("status").Select(s => new IdNamePair(s.id.ToString(), s.name)).ToList() };
         }
 
         public GetPaymentMethodsCommandResult GetPaymentMethods()
         {
-            var payments = Send<List<ApiTypes.MapItem>>("GET", "/rest/api/orders/payment/map/");
-            return new GetPaymentMethodsCommandResult { Payments = payments.Select(p => new IdNamePair(p.id.ToString(), p.name)).ToList() };
+            return new GetPaymentMethodsCommandResult { Payments = GetMap("payment").Select(p => new IdNamePair(p.id.ToString(), p.name)).ToList() };
         }
 
         /// <summary>

@@ -11,6 +11,8 @@ namespace AllegroClient.REST_Types
     /// </summary>
     public class GetOrderDetailsResult
     {
+        public class Amount : GetSaleOffersResult.Amount { }
+
         public string id { get; set; }
         public string messageToSeller { get; set; }
         public Note note { get; set; }
@@ -30,12 +32,6 @@ namespace AllegroClient.REST_Types
         public DateTime lastOrderDate => lineItems?.Max(l => l.boughtAt) ?? updatedAt ?? DateTime.MinValue;
 
         public class Note { public string text { get; set; } }
-
-        public class Amount
-        {
-            public decimal amount { get; set; }
-            public string currency { get; set; }
-        }
 
         public class Address
         {
