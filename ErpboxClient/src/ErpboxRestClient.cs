@@ -428,7 +428,7 @@ namespace ErpboxClient
                 postDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture),
                 idExternal = shippingNumber,
             };
-            Send<object>("POST", $"/rest/api/orders/{subId ?? GetOrderSubId(orderId)}/shipment/", body);
+            Send<object>("POST", $"/rest/api/orders/{(string.IsNullOrEmpty(subId) ? GetOrderSubId(orderId) : subId)}/shipment/", body);
             return new CommandResult { id = orderId, success = true, message = shippingNumber };
         }
 
