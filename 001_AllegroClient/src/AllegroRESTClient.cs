@@ -288,6 +288,8 @@ namespace AllegroClient
             var request = (HttpWebRequest)WebRequest.Create(path.StartsWith("http") ? path : context.GetApiUrl() + path);
             request.Method = method;
             request.Accept = accept;
+            // 303 of a finished offer operation is its answer; a followed redirect would lose the token
+            request.AllowAutoRedirect = false;
             request.Headers[HttpRequestHeader.Authorization] = authorization;
             if (json != null)
                 data = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(json, jsonSettings));
