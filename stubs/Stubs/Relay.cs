@@ -64,7 +64,15 @@ namespace Stubs
                     var listed = orders.Where(o => statuses.Count == 0 || statuses.Contains((string)o["Status"]?["id"]));
                     if ((int)data["limit"] > 0)
                         listed = listed.Take((int)data["limit"]);
-                    return new { Orders = listed.Select(o => new { id = o["id"], sub_id = o["sub_id"], date = o["date"], Status = o["Status"], customer_name = String.Format("{0} {1}", o["CustomerPayment"]?["first_name"], o["CustomerPayment"]?["last_name"]).Trim(), currency = o["currency"], total = o["total"], total_currency = o["total_currency"], document = o["document"], notes = o["notes"], imported = o["imported"] ?? false }) };
+                    return new
+                    {
+                        Orders = listed.Select(o =>
+                        {
+                            var item = Pick(o, "id", "sub_id", "date", "Status", "currency", "total", "total_currency", "document", "notes", "imported");
+                            item["customer_name"] = String.Format("{0} {1}", o["CustomerPayment"]?["first_name"], o["CustomerPayment"]?["last_name"]).Trim();
+                            return item;
+                        })
+                    };
                 case "GetOrdersCommand":
                     return Found(orders, List(data["order_ids"]), "Orders", "zamówienia");
                 case "GetOrderStatusesCommand":
@@ -76,7 +84,7 @@ namespace Stubs
                 case "SetOrderShippingNumberCommand":
                     return Each(new JArray(data), "order_id", orders, (o, flag) => o["tracking_number"] = flag["shipping_number"]).Results[0];
                 case "GetProductsListCommand":
-                    return new { ProductListItem = products.Select(p => new { id = p["id"], parent_id = p["parent_id"], is_variant = p["is_variant"] ?? false, symbol = p["symbol"], name = p["name"] }) };
+                    return new { ProductListItem = products.Select(p => Pick(p, "id", "parent_id", "is_variant", "symbol", "name")) };
                 case "GetProductsCommand":
                     return Found(products, List(data["product_ids"]).Concat(List(data["variant_ids"])), "Products", "produktu");
                 case "UpdateProductsCommand":
@@ -126,6 +134,12 @@ namespace Stubs
                 results.Results.Add(new Result { id = id, success = item != null, message = item != null ? null : "Brak pozycji o ID " + id });
             }
             return results;
+        }
+
+        // The named fields the item has (a missing one is left out, so it keeps the connector's default).
+        static JObject Pick(JObject item, params string[] names)
+        {
+            return new JObject(names.Where(n => item[n] != null).Select(n => new JProperty(n, item[n])));
         }
 
         // A list the connector sent, or none when it sent null.
