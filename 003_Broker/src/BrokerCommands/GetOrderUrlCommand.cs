@@ -3,6 +3,5 @@ namespace Broker.BrokerCommands
     public class GetOrderUrlCommand : Command
     {
         public long Id;
-        public string sub_id;
     }
 }

@@ -388,7 +388,6 @@ namespace Broker.Platforms
             var command = MakeCommand<SetOrderShippingNumberCommand>();
 
             command.order_id = order_id;
-            command.sub_id = sub_id;
             command.shipping_number = shipping_number;
             command.provider = provider;
 
@@ -512,7 +511,6 @@ namespace Broker.Platforms
             var command = MakeCommand<GetOrderUrlCommand>();
 
             command.Id = order_id;
-            command.sub_id = sub_id;
             command.Execute();
 
             // Same pattern as GetProductUrl: the order link is read from CommandResult.message.
