@@ -235,13 +235,7 @@ namespace BaselinkerHTTP
 
         string ProductSymbol(JToken p)
         {
-            string symbol;
-            switch (context.productIdField)
-            {
-                case Context.ProductIdField.EAN: symbol = (string)p["ean"]; break;
-                case Context.ProductIdField.ID: symbol = (string)p["product_id"]; break;
-                default: symbol = (string)p["sku"]; break;
-            }
+            var symbol = ProductSymbol((string)p["product_id"], p);
             if ((symbol ?? "").Length > context.MaxProductSymbolLength)
                 throw new Exception($"Symbol produktu '{symbol}' jest dłuższy niż {context.MaxProductSymbolLength} znaków");
             return symbol;
