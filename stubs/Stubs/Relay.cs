@@ -2,7 +2,8 @@
 // and BrokerSecret): each command is a POST of {command, platform, secret, data} as JSON, answered with the result as JSON,
 // or with an error status and {"error": "..."}. Orders and products are kept in memory, seeded from orders.json and
 // products.json (arrays in the shape of the Broker's Order and Product) in its data folder; the secret it accepts is the
-// text of secret.txt there. It answers the order and product commands; any other command gets 400.
+// text of secret.txt there; the store's settings, when asked, are the object in settings.json. It answers the order and
+// product commands and the settings; any other command gets 400.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +20,7 @@ namespace Stubs
         readonly List<JObject> orders;
         readonly List<JObject> products;
         readonly string secret;
+        readonly JObject settings;
 
         public Relay(string dir)
         {
@@ -26,6 +28,8 @@ namespace Stubs
             products = Load(Path.Combine(dir, "products.json"));
             var secretFile = Path.Combine(dir, "secret.txt");
             secret = File.Exists(secretFile) ? File.ReadAllText(secretFile).Trim() : null;
+            var settingsFile = Path.Combine(dir, "settings.json");
+            settings = File.Exists(settingsFile) ? JObject.Parse(File.ReadAllText(settingsFile)) : null;
         }
 
         static List<JObject> Load(string file)
@@ -59,6 +63,8 @@ namespace Stubs
             {
                 case "TestCommand":
                     return new { ApiVersion = "1", StoreName = platform, StoreVersion = "relay" };
+                case "GetContextSettingsCommand":
+                    return settings;
                 case "GetOrderListCommand":
                     var statuses = List(data["order_statuses"]).Select(s => (string)s).ToList();
                     var listed = orders.Where(o => statuses.Count == 0 || statuses.Contains((string)o["Status"]?["id"]));

@@ -17,7 +17,7 @@ namespace Broker.Tests.Relay
         readonly StubHost host;
         readonly SettingsFile settings;
 
-        // Starts the relay stand-in with two orders and points BrokerUrl at it with the given secret.
+        // Starts the relay stand-in with two orders and the store's settings, and points BrokerUrl at it with the given secret.
         public RelayTests()
         {
             Directory.CreateDirectory(Path.Combine(data, "relay"));
@@ -25,6 +25,7 @@ namespace Broker.Tests.Relay
             File.WriteAllText(Path.Combine(data, "relay", "orders.json"), @"[
                 {""id"": 7, ""Status"": {""id"": ""new"", ""name"": ""Nowe""}, ""total"": 12.30, ""CustomerPayment"": {""first_name"": ""Jan"", ""last_name"": ""Nowak""}},
                 {""id"": 8, ""Status"": {""id"": ""sent"", ""name"": ""Wysłane""}, ""total"": 5}]");
+            File.WriteAllText(Path.Combine(data, "relay", "settings.json"), @"{""IdFieldShop"": ""EAN"", ""Stores"": [1, 2]}");
             host = new StubHost(0, data);
             settings = new SettingsFile();
         }
@@ -58,6 +59,15 @@ namespace Broker.Tests.Relay
             var relisted = relay.GetOrderListCommand(new List<int>(), new List<string> { "new" }, 10).Orders.Single();
             Assert.True(relisted.imported);
             Assert.Equal("ZK 1/2026", relisted.document);
+        }
+
+        [Fact]
+        public void ContextSettingsCarryTheRelaysFields()
+        {
+            var settings = Connector("S3CRET").GetContextSettingsCommand();
+
+            Assert.Equal("EAN", (string)settings["IdFieldShop"]);
+            Assert.Equal(2, settings["Stores"].Count());
         }
 
         [Fact]
