@@ -12,7 +12,6 @@ namespace Ebay
     {
         public enum ServiceLocalization { PL, DE, US, UK, IT }
 
-        public StorePlatform storePlatform { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
         public string AppKey { get; set; }
@@ -25,7 +24,6 @@ namespace Ebay
         {
             if (storePlatform != StorePlatform.Ebay)
                 throw new ArgumentException($"Próba użycia platformy '{storePlatform:F}' z platformą 'Ebay'");
-            this.storePlatform = storePlatform;
             Localization = ServiceLocalization.PL;
             OrdersDaysOffset = 7;
             if (fromSettings)

@@ -14,7 +14,6 @@ namespace EasyUploader
     /// </summary>
     public class Context
     {
-        public StorePlatform storePlatform { get; set; }
         public string server { get; set; }
         public string database { get; set; }
         public List<int> accounts { get; set; } = new List<int>();
@@ -23,7 +22,6 @@ namespace EasyUploader
         {
             if (storePlatform != StorePlatform.EasyUploader)
                 throw new ArgumentException($"Próba użycia platformy '{storePlatform:F}' z platformą 'EasyUploader'");
-            this.storePlatform = storePlatform;
             if (fromSettings)
             {
                 server = Settings.GetString("EU_Server");

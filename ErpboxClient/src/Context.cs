@@ -9,7 +9,6 @@ namespace ErpboxClient
     /// </summary>
     public class Context
     {
-        public StorePlatform storePlatform { get; set; }
         public string api_endpoint { get; set; }
         public string shop_url { get; set; } // panel Erpbox, ten sam adres co API
         public string client_id { get; set; }
@@ -25,7 +24,6 @@ namespace ErpboxClient
 
         public Context(StorePlatform storePlatform, bool fromSettings = false)
         {
-            this.storePlatform = storePlatform;
             token_lifetime_seconds = 86400;
             shipping_methods_limit = 512;
 

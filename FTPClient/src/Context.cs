@@ -8,7 +8,6 @@ namespace FTPClient
     /// </summary>
     public class Context
     {
-        public StorePlatform storePlatform { get; set; }
         public string host { get; set; }
         public int port { get; set; }
         public string user { get; set; }
@@ -18,7 +17,6 @@ namespace FTPClient
         {
             if (storePlatform != StorePlatform.PlikCsv)
                 throw new ArgumentException($"Próba użycia platformy '{storePlatform:F}' z platformą 'PlikCsv'");
-            this.storePlatform = storePlatform;
             port = 21;
             if (fromSettings)
             {
