@@ -92,7 +92,6 @@ namespace eBay.Service.Call
         /// <summary>Orders created between the dates; past the last page the collection is empty.</summary>
         public OrderTypeCollection GetOrders(DateTime CreateTimeFrom, DateTime CreateTimeTo, TradingRoleCodeType OrderRole, OrderStatusCodeType OrderStatus)
         {
-            this.OrderStatus = OrderStatus;
             return Execute<GetOrdersResponseType>("GetOrders",
                 E("CreateTimeFrom", CreateTimeFrom), E("CreateTimeTo", CreateTimeTo), E("OrderRole", OrderRole),
                 E("OrderStatus", OrderStatus), E("SortingOrder", SortingOrder), PaginationElement()).OrderArray ?? new OrderTypeCollection();
@@ -100,7 +99,6 @@ namespace eBay.Service.Call
 
         public OrderTypeCollection GetOrders(StringCollection OrderIDList)
         {
-            this.OrderIDList = OrderIDList;
             return Execute<GetOrdersResponseType>("GetOrders",
                 E("OrderIDArray", OrderIDList.Select(id => E("OrderID", id))), PaginationElement()).OrderArray ?? new OrderTypeCollection();
         }
@@ -119,9 +117,6 @@ namespace eBay.Service.Call
         /// <summary>Null arguments and ListingType Unknown are left out of the request.</summary>
         public void CompleteSale(string ItemID, string TransactionID, FeedbackInfoType FeedbackInfo, bool Shipped, bool Paid, ListingTypeCodeType ListingType, ShipmentType Shipment, string OrderID, string OrderLineItemID)
         {
-            this.OrderID = OrderID;
-            this.Paid = Paid;
-            this.Shipped = Shipped;
             Execute<CompleteSaleResponseType>("CompleteSale",
                 E("ItemID", ItemID), E("TransactionID", TransactionID), E("OrderID", OrderID), E("OrderLineItemID", OrderLineItemID),
                 ListingType == ListingTypeCodeType.Unknown ? null : E("ListingType", ListingType), E("Paid", Paid), E("Shipped", Shipped));
@@ -190,8 +185,6 @@ namespace eBay.Service.Core.Soap
     {
         public string ShortMessage;
         public string LongMessage;
-        public string ErrorCode;
-        public string SeverityCode;
     }
 
     [XmlRoot("CompleteSaleResponse")]

@@ -6,13 +6,13 @@ namespace eBay.Service.Core.Sdk
 {
     /// <summary>
     /// Where and as whom calls go. Calls are sent as Trading API XML requests to EPSServerUrl,
-    /// the XML API address (https://api.ebay.com/ws/api.dll unless set otherwise).
+    /// the XML API address.
     /// </summary>
     public class ApiContext
     {
-        public string SoapApiServerUrl { get; set; } = "https://api.ebay.com/wsapi";
-        public string EPSServerUrl { get; set; } = "https://api.ebay.com/ws/api.dll";
-        public string SignInUrl { get; set; } = "https://signin.ebay.com/ws/eBayISAPI.dll?SignIn";
+        public string SoapApiServerUrl { get; set; }
+        public string EPSServerUrl { get; set; }
+        public string SignInUrl { get; set; }
         public ApiCredential ApiCredential { get; set; } = new ApiCredential();
         public SiteCodeType Site { get; set; } = SiteCodeType.US;
         public string Version { get; set; } = "779";

@@ -104,7 +104,6 @@ namespace eBay.Service.Core.Soap
 
     public class BrandMPNType
     {
-        public string Brand;
         public string MPN;
     }
 
