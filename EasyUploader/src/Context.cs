@@ -30,7 +30,7 @@ namespace EasyUploader
             }
         }
 
-        public static List<int> ParseAccounts(string text)
+        static List<int> ParseAccounts(string text)
         {
             return (text ?? "").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(a => int.Parse(a.Trim())).ToList();

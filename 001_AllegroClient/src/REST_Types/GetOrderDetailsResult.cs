@@ -101,7 +101,6 @@ namespace AllegroClient.REST_Types
 
         public class Method
         {
-            public string id { get; set; }
             public string name { get; set; }
         }
 

@@ -8,7 +8,6 @@ namespace AllegroClient.REST_Types
     public class GetOrdersListResult
     {
         public List<GetOrderDetailsResult> checkoutForms { get; set; } = new List<GetOrderDetailsResult>();
-        public int count { get; set; }
         public int totalCount { get; set; }
     }
 }

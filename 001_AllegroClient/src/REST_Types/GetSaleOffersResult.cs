@@ -8,7 +8,6 @@ namespace AllegroClient.REST_Types
     public class GetSaleOffersResult
     {
         public List<Offer> offers { get; set; } = new List<Offer>();
-        public int count { get; set; }
         public int totalCount { get; set; }
 
         public class Offer

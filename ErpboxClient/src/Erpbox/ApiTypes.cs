@@ -13,7 +13,6 @@ namespace Erpbox
             public string accessToken { get; set; }
             public DateTime? accessTokenExpireAt { get; set; }
             public string refreshToken { get; set; }
-            public DateTime? refreshTokenExpireAt { get; set; }
         }
 
         /// <summary>
@@ -22,7 +21,6 @@ namespace Erpbox
         public class Error
         {
             public string message { get; set; }
-            public int? code { get; set; }
             public string description { get; set; }
             public List<string> errors { get; set; }
             public string field { get; set; }
@@ -99,7 +97,6 @@ namespace Erpbox
 
         public class OrderNote
         {
-            public int type { get; set; }
             public string comment { get; set; }
         }
 
