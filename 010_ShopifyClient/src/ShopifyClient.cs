@@ -463,31 +463,23 @@ namespace Shopify.Client
             {
                 FilfillOrderRequest fulfillment = new FilfillOrderRequest();
 
-                // Fulfillments are posted against the order's fulfillment orders and their line ids.
-                var fulfillment_orders = Request<GetFulfillmentOrders>(string.Format("orders/{0}/fulfillment_orders.json", order_id), Method.GET);
-                foreach (var fulfillment_order in fulfillment_orders.fulfillment_orders)
+                var items = new FilfillOrderRequest.Fulfillment.LineItemsByFulfillmentOrder();
+                items.fulfillment_order_id = order.id;
+                foreach (var item in order.line_items)
                 {
-                    var items = new FilfillOrderRequest.Fulfillment.LineItemsByFulfillmentOrder();
-                    items.fulfillment_order_id = fulfillment_order.id;
-                    foreach (var item in fulfillment_order.line_items)
+                    if (item.fulfillable_quantity > 0)
                     {
-                        if (item.fulfillable_quantity > 0)
-                        {
-                            items.fulfillment_order_line_items.Add(new FilfillOrderRequest.Fulfillment.FulfillmentOrderLineItem {
-                                id =  item.id, quantity = item.fulfillable_quantity
-                            });
-                        }
-                    }
-
-                    if (items.fulfillment_order_line_items.Any())
-                    {
-                        fulfillment.fulfillment.line_items_by_fulfillment_order.Add(items);
+                        items.fulfillment_order_line_items.Add(new FilfillOrderRequest.Fulfillment.FulfillmentOrderLineItem {
+                            id =  item.id, quantity = item.fulfillable_quantity.Value
+                        });
                     }
                 }
 
-                if (fulfillment.fulfillment.line_items_by_fulfillment_order.Any())
+                fulfillment.fulfillment.line_items_by_fulfillment_order.Add(items);
+
+                if (items.fulfillment_order_line_items.Any())
                 {
-                    var result = Request<JObject>("fulfillments.json", Method.POST, fulfillment);
+                    var result = Request<string>("fulfillments.json", Method.POST, fulfillment);
                 }
             }
         }
