@@ -27,7 +27,6 @@ namespace ShoperREST
             }
         }
 
-        public StorePlatform storePlatform { get; set; }
         public string endpointUrl { get; set; }
         public string api_user { get; set; }
         public string api_password { get; set; }
@@ -52,7 +51,6 @@ namespace ShoperREST
             if (storePlatform != StorePlatform.Shoper)
                 throw new ArgumentException($"Próba użycia platformy '{storePlatform:F}' z platformą 'Shoper'");
 
-            this.storePlatform = storePlatform;
             productIdField = ProductIdField.SKU;
             attributes_mode = AttributesMode.TEXT;
             default_lang = "pl_PL";

@@ -16,11 +16,8 @@ namespace ShoperREST.Shoper
     {
         public class ShoperException : Exception
         {
-            public HttpStatusCode StatusCode { get; private set; }
-
-            public ShoperException(string message, HttpStatusCode status_code, Exception inner) : base(message, inner)
+            public ShoperException(string message, Exception inner) : base(message, inner)
             {
-                StatusCode = status_code;
             }
         }
 
@@ -127,7 +124,7 @@ namespace ShoperREST.Shoper
             }
             catch (WebException e) when (e.Response is HttpWebResponse response)
             {
-                throw new ShoperException($"Błąd komunikacji ze sklepem ({(int)response.StatusCode} {response.StatusCode}): {Read(response)}", response.StatusCode, e);
+                throw new ShoperException($"Błąd komunikacji ze sklepem ({(int)response.StatusCode} {response.StatusCode}): {Read(response)}", e);
             }
         }
 

@@ -28,7 +28,6 @@ namespace Shopify
             Communication = status,
         }
 
-        public StorePlatform storePlatform { get; set; }
         public string shop_url { get; set; }
         public string api_key { get; set; }
         public string api_password { get; set; }
@@ -56,7 +55,6 @@ namespace Shopify
             if (storePlatform != StorePlatform.Shopify)
                 throw new ArgumentException($"Próba użycia platformy '{storePlatform:F}' z platformą 'Shopify'");
 
-            this.storePlatform = storePlatform;
             price_mode = PriceMode.netto;
             default_vat_rate = 23;
             order_product_name_source = OrderProductNameSources.Title;
