@@ -12,18 +12,15 @@ namespace MeldaRo
     /// </summary>
     public class Context
     {
-        public const int default_max_date_offset = 14;
-        public const int default_request_rate_per_milisecond = 100;
-
         /// <summary>Shop address, e.g. "https://sklep.pl"; null keeps the proxies' built-in urls.</summary>
         public string service_url;
         public string username;
         public string password;
 
         /// <summary>Minimum gap between two requests in milliseconds; 0 or less means no waiting.</summary>
-        public int request_rate_per_milisecond = default_request_rate_per_milisecond;
+        public int request_rate_per_milisecond = 100;
         /// <summary>Orders are read from midnight this many days back up to the end of today.</summary>
-        public int max_date_offset = default_max_date_offset;
+        public int max_date_offset = 14;
 
         /// <summary>The shop keeps gross prices (price_brutto is sent with the net price).</summary>
         public bool prices_brutto = true;
@@ -59,7 +56,7 @@ namespace MeldaRo
                 price_wholesale_b = Settings.GetString("TelvatroWholesaleB");
                 price_wholesale_c = Settings.GetString("TelvatroWholesaleC");
                 activity_by_stock = Settings.GetBool("TelvatroActivityByStock");
-                currency_prices = ParseCurrencyPrices(Settings.GetString("TelvatroCurrencyPrices"));
+                currency_prices = (Settings.GetString("TelvatroCurrencyPrices") ?? "").Split(';').Select(n => n.Trim()).Where(n => n != "").ToList();
                 if (Settings.Exists("TelvatroMaxDateOffset"))
                     max_date_offset = Settings.GetInt("TelvatroMaxDateOffset");
                 net_price_recalculation = Settings.GetBool("TelvatroNetPriceRecalculation");
@@ -67,12 +64,6 @@ namespace MeldaRo
                 Log_UpdateProductByCode = Settings.GetBool("TelvatroLog_UpdateProductByCode");
                 discount_info_in_notes = Settings.GetBool("TelvatroDiscountInfoInNotes");
             }
-        }
-
-        /// <summary>"EUR; usd;" gives EUR and usd.</summary>
-        public static IEnumerable<string> ParseCurrencyPrices(string names)
-        {
-            return (names ?? "").Split(';').Select(n => n.Trim()).Where(n => n != "").ToList();
         }
     }
 }

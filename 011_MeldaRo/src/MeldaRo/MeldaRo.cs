@@ -445,7 +445,7 @@ namespace MeldaRo.MeldaRo
             else
             {
                 // Without a price, the tax marked is_default = "1" in the shop is used.
-                tax_id = Convert.ToInt32(taxes.Where(t => t.is_default == "1").FirstOrDefault()?.id ?? "0");
+                tax_id = Convert.ToInt32(taxes.Where(t => t.is_default == "1").FirstOrDefault().id ?? "0");
             }
 
             // Any existing product or option with the same symbol stops creation. Options are
