@@ -525,7 +525,7 @@ namespace SOLVONIX
             {
                 bool stopped = false;
 
-                foreach (System.Diagnostics.Process proc in System.Diagnostics.Process.GetProcesses())
+                foreach (System.Diagnostics.Process proc in System.Diagnostics.Process.GetProcessesByName(Path.GetFileNameWithoutExtension(process_name)))
                 {
                     if (String.Compare((proc.ProcessName + ".exe"), process_name, true) == 0)
                     {

@@ -64,11 +64,8 @@ namespace Broker.Tests.Updater
             {
                 var error = product.Run(u =>
                 {
-                    // Under Mono, GetUpdate's scan of running processes fails when any process exits meanwhile: retry then.
-                    for (var attempt = 1; ; attempt++)
-                        try { SOLVONIX.VelneBex.GetUpdate(new UpdateDetails { downloadUrl = u }); return null; }
-                        catch (Exception ex) when (attempt < 5 && ex.Message.Contains("has exited")) { }
-                        catch (Exception ex) { return ex.Message; }
+                    try { SOLVONIX.VelneBex.GetUpdate(new UpdateDetails { downloadUrl = u }); return null; }
+                    catch (Exception ex) { return ex.Message; }
                 }, url);
                 Assert.True(inside ? error == null : ((string)error).Contains("Nieprawidłowa ścieżka pliku w archiwum"), (string)error);
                 Assert.Equal(inside, File.Exists(Path.Combine(product.Dir, entry)));
