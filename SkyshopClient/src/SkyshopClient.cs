@@ -90,6 +90,29 @@ namespace SkyshopClient
             return result.Take(limit).ToList();
         }
 
+        /// <summary>
+        /// Runs call for each item: one result per item, failed with the message of what it threw.
+        /// </summary>
+        static CommandResults Each<T>(IEnumerable<T> items, Func<T, long> id, Action<T> call)
+        {
+            var results = new CommandResults();
+            foreach (var item in items)
+            {
+                var result = new CommandResult { id = id(item), success = true };
+                try
+                {
+                    call(item);
+                }
+                catch (Exception ex)
+                {
+                    result.success = false;
+                    result.message = ex.Message;
+                }
+                results.Results.Add(result);
+            }
+            return results;
+        }
+
         static decimal Dec(JToken t)
         {
             decimal d;
@@ -238,22 +261,8 @@ namespace SkyshopClient
 
         public CommandResults SetOrderStatuses(List<OrderStatusFlag> flags)
         {
-            var results = new CommandResults();
-            foreach (var flag in flags)
-            {
-                var result = new CommandResult { id = flag.order_id, success = true };
-                try
-                {
-                    Call("setOrderStatus", new Dictionary<string, object> { ["id"] = flag.order_id, ["status"] = flag.status }, true);
-                }
-                catch (Exception ex)
-                {
-                    result.success = false;
-                    result.message = ex.Message;
-                }
-                results.Results.Add(result);
-            }
-            return results;
+            return Each(flags, flag => flag.order_id,
+                flag => Call("setOrderStatus", new Dictionary<string, object> { ["id"] = flag.order_id, ["status"] = flag.status }, true));
         }
 
         #endregion
@@ -340,27 +349,15 @@ namespace SkyshopClient
         /// </summary>
         public CommandResults UpdateProducts(List<Product> products, bool update_quantity, bool update_price)
         {
-            var results = new CommandResults();
-            foreach (var p in products)
+            return Each(products, p => p.local_id.Value, p =>
             {
-                var result = new CommandResult { id = p.local_id.Value, success = true };
-                try
-                {
-                    var parameters = new Dictionary<string, object>();
-                    if (context.product_identification == Context.ProductIdentification.EAN) parameters["ean"] = p.ean;
-                    else parameters["symbol"] = p.symbol;
-                    if (update_price) parameters["price"] = p.Price.price_gross;
-                    if (update_quantity) parameters["amount"] = p.quantity ?? 0;
-                    Call("updateProduct", parameters, true);
-                }
-                catch (Exception ex)
-                {
-                    result.success = false;
-                    result.message = ex.Message;
-                }
-                results.Results.Add(result);
-            }
-            return results;
+                var parameters = new Dictionary<string, object>();
+                if (context.product_identification == Context.ProductIdentification.EAN) parameters["ean"] = p.ean;
+                else parameters["symbol"] = p.symbol;
+                if (update_price) parameters["price"] = p.Price.price_gross;
+                if (update_quantity) parameters["amount"] = p.quantity ?? 0;
+                Call("updateProduct", parameters, true);
+            });
         }
 
         #endregion
