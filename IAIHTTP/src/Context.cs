@@ -6,7 +6,7 @@ namespace IAIHTTP
     /// <summary>
     /// Connection settings of the IAI shop: gate address, API user, stock and the advanced
     /// settings (order source filter, stock update mode). Without fromSettings the values stay
-    /// empty and are filled by the settings page.
+    /// empty.
     /// </summary>
     public class Context
     {
