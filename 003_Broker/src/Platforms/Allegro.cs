@@ -954,7 +954,7 @@ namespace Broker.Platforms
             // The order date is the payment completion time. Failing that, it is the latest
             // purchase time of the lines, where a line with no time counts as now. An order with
             // no lines throws from Max.
-            res_order.date = TimeZoneInfo.ConvertTimeFromUtc((order.payment?.finishedAt ?? order.lineItems.Max(o => o.boughtAt ?? DateTime.Now)), TimeZoneInfo.Local);
+            res_order.date = TimeZoneInfo.ConvertTimeFromUtc((order.payment?.finishedAt ?? order.lineItems.Max(o => o.boughtAt ?? DateTime.UtcNow)), TimeZoneInfo.Local);
             res_order.currency = order.summary.totalToPay.currency;
             res_order.total = order.summary.totalToPay.amount;
             res_order.want_invoice = order.invoice?.required ?? false;

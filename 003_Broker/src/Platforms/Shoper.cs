@@ -509,9 +509,7 @@ namespace Broker.Platforms
                     _order.shop_notes = order.notes_priv ?? string.Empty;
                     _order.total = order.sum;
                     _order.payment_amount = order.is_paid ? _order.total : 0M;
-                    // This multiplies by the rate, while the list view and the positions divide by
-                    // it.
-                    _order.total_currency = order.sum * order.currency_rate;
+                    _order.total_currency = order.currency_rate != 0M ? Math.Round(order.sum / order.currency_rate, 2) : 0M;
 
                     _order.CustomerPayment = new Customer();
                     _order.CustomerPayment.id = order.user_id?.ToString() ?? order.email ?? string.Empty;
@@ -688,13 +686,6 @@ namespace Broker.Platforms
                         // The extra cost always gets a 23 percent VAT rate, since the order gives
                         // no rate for it. Example: gross 12.30 gives net 10.00.
                         additional.Price.vat_rate = 23;
-
-                        // The difference computed above is already in the order currency when
-                        // IsCurrency holds, yet it is divided by the rate again here.
-                        if (_order.IsCurrency() && order.currency_rate != 0M)
-                        {
-                            additional.Price.price_gross = Math.Round(additional.Price.price_gross / order.currency_rate, 2);
-                        }
 
                         additional.Price.price_net = Math.Round(additional.Price.price_gross / ((additional.Price.vat_rate / 100M) + 1M), 2);
                         additional.quantity = 1M;
