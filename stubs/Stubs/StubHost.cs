@@ -24,6 +24,7 @@ namespace Stubs
         {
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
+            { "iai", dir => new IAI(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();

@@ -125,10 +125,10 @@ namespace IAIHTTP.IAI
                     ordersStatuses = statuses.ToArray(),
                     orderSource = sources.Any() ? new { auctionsParams = new { auctionsServicesNames = sources } } : null,
                     resultsPage = page,
-                    resultsLimit = Math.Min(page_size, limit - result.Count)
+                    resultsLimit = Math.Min(page_size, limit)
                 });
                 var orders = response["Results"]?.ToObject<List<ResultType>>() ?? new List<ResultType>();
-                result.AddRange(orders);
+                result.AddRange(orders.Take(limit - result.Count));
                 if (orders.Count == 0 || page + 1 >= (response["resultsNumberPage"]?.Value<int?>() ?? 0))
                     break;
             }

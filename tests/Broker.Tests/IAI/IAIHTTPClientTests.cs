@@ -32,7 +32,7 @@ namespace Broker.Tests.IAI
 
             Assert.Equal(150, orders.Count);
             Assert.Equal(new[] { 0, 1 }, requests.Select(r => (int)r["params"]["resultsPage"]));
-            Assert.Equal(new[] { 100, 50 }, requests.Select(r => (int)r["params"]["resultsLimit"]));
+            Assert.Equal(new[] { 100, 100 }, requests.Select(r => (int)r["params"]["resultsLimit"]));
             Assert.Equal(Sha1(DateTime.Now.ToString("yyyyMMdd") + Sha1("secret")), (string)requests[0]["authenticate"]["authenticateKey"]);
         }
     }
