@@ -25,6 +25,7 @@ namespace Stubs
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
             { "iai", dir => new IAI(dir) },
+            { "baselinker", dir => new Baselinker(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
