@@ -24,6 +24,8 @@ namespace Stubs
         {
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
+            { "iai", dir => new IAI(dir) },
+            { "baselinker", dir => new Baselinker(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
