@@ -112,7 +112,9 @@ namespace ErpboxClient
                     currency = o.originalCurrency,
                     total = o.originalAmountTotalWithTax,
                     Status = new IdNamePair(o.status.ToString(), names.ContainsKey(o.status) ? names[o.status] : o.status.ToString()),
+                    document = o.orderDocuments?.LastOrDefault()?.number,
                 };
+                item.imported = item.document != null;
                 order_ids_mapping[item.id] = item.sub_id;
                 return item;
             });

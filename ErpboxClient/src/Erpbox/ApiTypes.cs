@@ -58,6 +58,7 @@ namespace Erpbox
             public Address addressDelivery { get; set; }
             public Address addressInvoice { get; set; }
             public List<OrderNote> orderNotes { get; set; }
+            public List<Document> orderDocuments { get; set; }
             public DateTime? orderedAt { get; set; }
             public DateTime? createdAt { get; set; }
             public int? platformId { get; set; }
@@ -98,6 +99,11 @@ namespace Erpbox
         public class OrderNote
         {
             public string comment { get; set; }
+        }
+
+        public class Document
+        {
+            public string number { get; set; }
         }
 
         public class Media
