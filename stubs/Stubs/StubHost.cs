@@ -26,6 +26,7 @@ namespace Stubs
             { "relay", dir => new Relay(dir) },
             { "iai", dir => new IAI(dir) },
             { "baselinker", dir => new Baselinker(dir) },
+            { "erpbox", dir => new Erpbox(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
