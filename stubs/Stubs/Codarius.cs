@@ -90,9 +90,9 @@ namespace Stubs
             if (parts.Length == 1 && method == "POST")
             {
                 var body = JObject.Parse(Collections.Body(context));
-                var code = (string)body["code"];
-                if (String.IsNullOrEmpty(code) || data.Get("products", code, "code") != null)
-                    return "code: " + (String.IsNullOrEmpty(code) ? "This value should not be blank." : "This code is already used.");
+                var invalid = Invalid("products", body);
+                if (invalid != null)
+                    return invalid;
                 status = 201;
                 return data.Insert("products", ProductFields(body));
             }
@@ -111,11 +111,9 @@ namespace Stubs
             if (parts.Length == 3 && method == "POST")
             {
                 var body = VariantFields(JObject.Parse(Collections.Body(context)));
-                var code = (string)body["code"];
-                if (String.IsNullOrEmpty(code) || data.Get("variants", code, "code") != null)
-                    return "code: " + (String.IsNullOrEmpty(code) ? "This value should not be blank." : "This code is already used.");
-                if (body["taxCategory"] != null && data.Get("tax-rates", (string)body["taxCategory"]["code"], "code") == null)
-                    return "taxCategory: This value is not valid.";
+                var invalid = Invalid("variants", body) ?? InvalidTaxCategory(body);
+                if (invalid != null)
+                    return invalid;
                 body["productCode"] = parts[1];
                 body["productName"] = product["name"];
                 status = 201;
@@ -129,12 +127,28 @@ namespace Stubs
             if (method == "PATCH")
             {
                 var body = VariantFields(JObject.Parse(Collections.Body(context)));
-                if (body["taxCategory"] != null && data.Get("tax-rates", (string)body["taxCategory"]["code"], "code") == null)
-                    return "taxCategory: This value is not valid.";
+                var invalid = InvalidTaxCategory(body);
+                if (invalid != null)
+                    return invalid;
                 variant.Merge(body);
                 return variant;
             }
             return null;
+        }
+
+        // A new item's code must be given and not yet used in the collection.
+        string Invalid(string collection, JObject body)
+        {
+            var code = (string)body["code"];
+            if (String.IsNullOrEmpty(code))
+                return "code: This value should not be blank.";
+            return data.Get(collection, code, "code") != null ? "code: This code is already used." : null;
+        }
+
+        // A variant's tax category must be one of the tax rates.
+        string InvalidTaxCategory(JObject body)
+        {
+            return body["taxCategory"] != null && data.Get("tax-rates", (string)body["taxCategory"]["code"], "code") == null ? "taxCategory: This value is not valid." : null;
         }
 
         // A product as written (translations, attributes {code, type, value{name}}) in the shape it is read: name from
