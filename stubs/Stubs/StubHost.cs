@@ -25,6 +25,7 @@ namespace Stubs
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
             { "codarius", dir => new Codarius(dir) },
+            { "ebay", dir => new Ebay(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
