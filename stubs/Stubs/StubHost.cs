@@ -27,6 +27,8 @@ namespace Stubs
             { "iai", dir => new IAI(dir) },
             { "baselinker", dir => new Baselinker(dir) },
             { "erpbox", dir => new Erpbox(dir) },
+            { "codarius", dir => new Codarius(dir) },
+            { "ebay", dir => new Ebay(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
