@@ -28,12 +28,14 @@ namespace BrokerExample
                 ShowSettings(platform);
                 return 0;
             }
-            var method = typeof(BrokerProxy).GetMethods().Single(m => m.Name == args[1] && !m.IsStatic);
+            var connector = BrokerProxy.BrokerProxyFactory(platform);
+            // found on the connector itself, so its own public members (e.g. Allegro.RefreshToken) can be run too
+            var method = connector.GetType().GetMethods().Single(m => m.Name == args[1] && !m.IsStatic);
             var json = JArray.Parse(args.Length > 2 ? args[2] : "[]");
             var arguments = method.GetParameters().Select((p, i) => json[i].ToObject(p.ParameterType)).ToArray();
             try
             {
-                var result = method.Invoke(BrokerProxy.BrokerProxyFactory(platform), arguments);
+                var result = method.Invoke(connector, arguments);
                 Console.WriteLine(JsonConvert.SerializeObject(result, Formatting.Indented));
                 return 0;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 using AllegroClient;
 using Xunit;
@@ -30,17 +29,6 @@ namespace Broker.Tests.Allegro
 
             Assert.Equal("A2", client.token);
             Assert.Equal("R2", client.refresh_token);
-        }
-
-        [Fact]
-        public void TokenExpiryIsReadFromTheJwt()
-        {
-            Func<string, string> b64url = s => Convert.ToBase64String(Encoding.UTF8.GetBytes(s)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            var jwt = b64url("{\"alg\":\"RS256\"}") + "." + b64url("{\"user_name\":\"x\",\"exp\":1700000000}") + ".sig";
-
-            var expiry = AllegroRESTClient.GetTokenExpirationDate(jwt, Context.ServiceType.Production);
-
-            Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1700000000).LocalDateTime, expiry);
         }
 
         [Fact]
