@@ -29,6 +29,7 @@ namespace Stubs
             { "erpbox", dir => new Erpbox(dir) },
             { "codarius", dir => new Codarius(dir) },
             { "ebay", dir => new Ebay(dir) },
+            { "allegro", dir => new Allegro(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
