@@ -24,6 +24,7 @@ namespace Stubs
         {
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
+            { "skyshop", dir => new Skyshop(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
