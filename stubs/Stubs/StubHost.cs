@@ -25,6 +25,7 @@ namespace Stubs
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
             { "skyshop", dir => new Skyshop(dir) },
+            { "shoplo", dir => new Shoplo(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();

@@ -1,12 +1,13 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
-using RestSharp.Authenticators;
 using ShoploClient.ShoploRESTClient.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace ShoploClient.ShoploRESTClient
 {
@@ -37,10 +38,7 @@ namespace ShoploClient.ShoploRESTClient
         public ShoploRESTClient(Context context)
         {
             this.context = context;
-            rest = new RestClient(context.api_url)
-            {
-                Authenticator = OAuth1Authenticator.ForProtectedResource(context.consumer_key, context.consumer_secret, context.oauth_token, context.oauth_token_secret)
-            };
+            rest = new RestClient(context.api_url);
         }
 
         public void Dispose()
@@ -57,11 +55,35 @@ namespace ShoploClient.ShoploRESTClient
             var request = new RestRequest(resource, method);
             foreach (var field in fields ?? new KeyValuePair<string, string>[0])
                 request.AddParameter(field.Key, field.Value);
+            request.AddHeader("Authorization", OAuthHeader(method, rest.BuildUri(request), fields ?? new KeyValuePair<string, string>[0]));
             var response = rest.Execute(request);
             if (null_if_missing && response.StatusCode == HttpStatusCode.NotFound) return null;
             if (!response.IsSuccessful)
                 throw new Exception(String.Format("Shoplo {0} {1}: {2} {3}", method, resource, (int)response.StatusCode, response.ErrorMessage ?? response.Content));
             return JObject.Parse(response.Content);
+        }
+
+        /// <summary>
+        /// OAuth 1.0a header signed with HMAC-SHA1 over the method, the address and the sorted parameters, all
+        /// percent-encoded from UTF-8 (RFC 5849 3.4-3.6; RestSharp's own signer encodes only one byte of a character).
+        /// </summary>
+        string OAuthHeader(Method method, Uri url, IEnumerable<KeyValuePair<string, string>> fields)
+        {
+            var oauth = new Dictionary<string, string>
+            {
+                ["oauth_consumer_key"] = context.consumer_key,
+                ["oauth_nonce"] = Guid.NewGuid().ToString("N"),
+                ["oauth_signature_method"] = "HMAC-SHA1",
+                ["oauth_timestamp"] = ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString(),
+                ["oauth_token"] = context.oauth_token,
+                ["oauth_version"] = "1.0"
+            };
+            var parameters = fields.Concat(oauth).Select(p => new[] { Uri.EscapeDataString(p.Key), Uri.EscapeDataString(p.Value ?? "") })
+                .OrderBy(p => p[0], StringComparer.Ordinal).ThenBy(p => p[1], StringComparer.Ordinal).Select(p => p[0] + "=" + p[1]);
+            var text = method + "&" + Uri.EscapeDataString(url.GetLeftPart(UriPartial.Path)) + "&" + Uri.EscapeDataString(String.Join("&", parameters));
+            using (var hmac = new HMACSHA1(Encoding.ASCII.GetBytes(Uri.EscapeDataString(context.consumer_secret ?? "") + "&" + Uri.EscapeDataString(context.oauth_token_secret ?? ""))))
+                oauth["oauth_signature"] = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(text)));
+            return "OAuth " + String.Join(",", oauth.Select(p => p.Key + "=\"" + Uri.EscapeDataString(p.Value ?? "") + "\""));
         }
 
         /// <summary>
