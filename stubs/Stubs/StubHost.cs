@@ -30,6 +30,8 @@ namespace Stubs
             { "codarius", dir => new Codarius(dir) },
             { "ebay", dir => new Ebay(dir) },
             { "allegro", dir => new Allegro(dir) },
+            { "skyshop", dir => new Skyshop(dir) },
+            { "shoplo", dir => new Shoplo(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
