@@ -266,9 +266,13 @@ namespace SellasistClient
             return Execute<List<REST.Types.Storages.GetResult>>(NewRequest("storages", Method.GET));
         }
 
+        /// <summary>
+        /// Adds the document number to the order's notes (comment), where the connector keeps its marker.
+        /// </summary>
         public void SetOrderDocumentNumber(long orderId, string notes1)
         {
-            Execute<JToken>(NewRequest($"orders/{orderId}", Method.PUT, new { document_number = notes1 }));
+            string comment = GetOrder(orderId).comment;
+            Execute<JToken>(NewRequest($"orders/{orderId}", Method.PUT, new { comment = string.IsNullOrEmpty(comment) ? notes1 : comment + "\n" + notes1 }));
         }
 
         public void SetOrderStatus(long orderId, int statusId)
@@ -298,6 +302,8 @@ namespace SellasistClient
         {
             var body = new
             {
+                date = order.date.ToString(date_format, CultureInfo.InvariantCulture),
+                status = order.Status == null ? (int?)null : Convert.ToInt32(order.Status.id),
                 email = order.CustomerPayment?.email,
                 comment = order.notes,
                 total = order.total,

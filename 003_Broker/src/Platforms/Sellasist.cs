@@ -929,8 +929,8 @@ namespace Broker.Platforms
 
                 try
                 {
-                    // The notes1 text is stored on the order as its document number. Each order
-                    // succeeds or fails on its own.
+                    // The notes1 text is added to the order's notes. Each order succeeds or fails
+                    // on its own.
                     this.restClient.SetOrderDocumentNumber(_flag.order_id, _flag.notes1);
                 }
                 catch (Exception _e)
