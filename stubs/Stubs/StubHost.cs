@@ -25,6 +25,7 @@ namespace Stubs
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
             { "sellasist", dir => new Sellasist(dir) },
+            { "telvatro", dir => new Telvatro(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
