@@ -32,6 +32,8 @@ namespace Stubs
             { "allegro", dir => new Allegro(dir) },
             { "skyshop", dir => new Skyshop(dir) },
             { "shoplo", dir => new Shoplo(dir) },
+            { "sellasist", dir => new Sellasist(dir) },
+            { "telvatro", dir => new Telvatro(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
