@@ -24,6 +24,7 @@ namespace Stubs
         {
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
+            { "shoper", dir => new Shoper(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
