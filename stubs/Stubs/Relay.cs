@@ -2,8 +2,10 @@
 // and BrokerSecret): each command is a POST of {command, platform, secret, data} as JSON, answered with the result as JSON,
 // or with an error status and {"error": "..."}. Orders and products are kept in memory, seeded from orders.json and
 // products.json (arrays in the shape of the Broker's Order and Product) in its data folder; the secret it accepts is the
-// text of secret.txt there; the store's settings, when asked, are the object in settings.json. It answers the order and
-// product commands and the settings; any other command gets 400.
+// text of secret.txt there; the store's settings, when asked, are the object in settings.json (its ShopUrl is the shop
+// address of the URL commands). The other kinds are the arrays customers.json, customer_groups.json, categories.json
+// (with a store_id), languages.json, stores.json, warehouses.json, payment_methods.json and shipping_methods.json, and the
+// files of upgrades are kept as upgrade_files. Every command of the relay connector is answered; another gets 400.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +23,7 @@ namespace Stubs
         readonly List<JObject> products;
         readonly string secret;
         readonly JObject settings;
+        readonly Collections kinds;
 
         public Relay(string dir)
         {
@@ -30,6 +33,7 @@ namespace Stubs
             secret = File.Exists(secretFile) ? File.ReadAllText(secretFile).Trim() : null;
             var settingsFile = Path.Combine(dir, "settings.json");
             settings = File.Exists(settingsFile) ? JObject.Parse(File.ReadAllText(settingsFile)) : null;
+            kinds = new Collections(dir);
         }
 
         static List<JObject> Load(string file)
@@ -66,13 +70,9 @@ namespace Stubs
                 case "GetContextSettingsCommand":
                     return settings;
                 case "GetOrderListCommand":
-                    var statuses = List(data["order_statuses"]).Select(s => (string)s).ToList();
-                    var listed = orders.Where(o => statuses.Count == 0 || statuses.Contains((string)o["Status"]?["id"]));
-                    if ((int)data["limit"] > 0)
-                        listed = listed.Take((int)data["limit"]);
                     return new
                     {
-                        Orders = listed.Select(o =>
+                        Orders = ByStatus(data).Select(o =>
                         {
                             var item = Pick(o, "id", "sub_id", "date", "Status", "currency", "total", "total_currency", "document", "notes", "imported");
                             item["customer_name"] = String.Format("{0} {1}", o["CustomerPayment"]?["first_name"], o["CustomerPayment"]?["last_name"]).Trim();
@@ -90,7 +90,7 @@ namespace Stubs
                 case "SetOrderShippingNumberCommand":
                     return Each(new JArray(data), "order_id", orders, (o, flag) => o["tracking_number"] = flag["shipping_number"]).Results[0];
                 case "GetProductsListCommand":
-                    return new { ProductListItem = products.Select(p => Pick(p, "id", "parent_id", "is_variant", "symbol", "name")) };
+                    return new { ProductListItem = products.Select(p => Pick(p, "id", "parent_id", "is_variant", "is_pack", "symbol", "name")) };
                 case "GetProductsCommand":
                     return Found(products, List(data["product_ids"]).Concat(List(data["variant_ids"])), "Products", "produktu");
                 case "UpdateProductsCommand":
@@ -101,18 +101,116 @@ namespace Stubs
                             p[field.Value] = update[field.Value];
                     });
                 case "CreateProductsCommand":
-                    return new
+                    return Create(data["Products"], p => { });
+                case "CreateProductPacksCommand":
+                    return Create(data["Packs"], p => p["is_pack"] = true);
+                case "CreateVariableProductsCommand":
+                    return Create(data["Products"], p => p["store_id"] = data["store_id"]);
+                case "AssignProductSymbolCommand":
+                    return Each(data["assignments"], "product_id", products, (p, a) => p["symbol"] = a["symbol"]);
+                case "UpdateFinalVariantDataCommand":
+                    // A product with variants gets their summed quantity and the price of its cheapest variant.
+                    var results = new ResultList();
+                    foreach (var main in products.Where(m => products.Any(v => (long?)v["parent_id"] == (long)m["id"])).ToList())
                     {
-                        Results = List(data["Products"]).Select(p =>
-                        {
-                            var product = (JObject)p.DeepClone();
-                            product["id"] = products.Select(x => (long)x["id"]).DefaultIfEmpty().Max() + 1;
-                            products.Add(product);
-                            return new Result { id = (long?)p["local_id"] ?? 0, success = true, message = product["id"].ToString() };
-                        }).ToList()
-                    };
+                        var variants = products.Where(v => (long?)v["parent_id"] == (long)main["id"]).ToList();
+                        main["quantity"] = variants.Sum(v => (decimal?)v["quantity"] ?? 0);
+                        main["Price"] = variants.Select(v => v["Price"]).Where(p => p != null && p.HasValues).OrderBy(p => (decimal)p["price_gross"]).FirstOrDefault()?.DeepClone() ?? main["Price"];
+                        results.Results.Add(new Result { id = (long)main["id"], success = true });
+                    }
+                    return results;
+                case "GetCancelledOrdersCommand":
+                    return new ResultList { Results = ByStatus(data).Select(o => new Result { id = (long)o["id"], success = true, message = (string)o["Status"]?["name"] }).ToList() };
+                case "UploadInvoicesCommand":
+                    return Each(data["OrderInvoices"], "order_id", orders, (o, i) =>
+                    {
+                        Extended(o)["invoice_number"] = i["local_invoice_number"];
+                        Extended(o)["invoice_file"] = i["pdfInvoce"];
+                    });
+                case "SetOrderInvoiceNumberCommand":
+                    return Each(new JArray(data), "order_id", orders, (o, flag) => Extended(o)["invoice_number"] = flag["invoice_number"]).Results[0];
+                case "GetProductUrlCommand":
+                case "GetOrderUrlCommand":
+                    return new Result { id = (long)data["Id"], success = true, message = String.Format("{0}/{1}/{2}", ((string)settings?["ShopUrl"])?.TrimEnd('/'), command == "GetOrderUrlCommand" ? "order" : "product", data["Id"]) };
+                case "CreateCustomersCommand":
+                    return new ResultList { Results = List(data["Customers"]).Select(c => CreateCustomer((JObject)c, data)).ToList() };
+                case "GetCustomersCommand":
+                    return new { Customers = kinds["customers"] };
+                case "GetCustomerGroupsCommand":
+                    return new { CustomerGroups = kinds["customer_groups"] };
+                case "SetCustomersDiscountCommand":
+                    return Each(data["CustomerDiscounts"], "customer_id", kinds["customers"], (c, d) => c["discount"] = d["discount"]);
+                case "SetCustomersStatusCommand":
+                    return Each(data["Statuses"], "customer_id", kinds["customers"], (c, s) => c["active"] = s["active"]);
+                case "GetCategoriesCommand":
+                    var store = (int)data["store_id"];
+                    return new { Categories = kinds["categories"].Where(c => store == 0 || (int?)c["store_id"] == store).Select(c => Pick(c, "id", "name", "parent_id")) };
+                case "GetLanguagesCommand":
+                    return new { Languages = kinds["languages"] };
+                case "GetStoresCommand":
+                    return new { Stores = kinds["stores"] };
+                case "GetWarehousesCommand":
+                    return new { Stores = kinds["warehouses"] };
+                case "GetPaymentMethodsCommand":
+                    return new { Payments = kinds["payment_methods"] };
+                case "GetShippingMethodsCommand":
+                    return new { ShippingMethods = kinds["shipping_methods"] };
+                case "UpgradeBrokerCommand":
+                    return new ResultList { Results = List(data["Files"]).Select(f => new Result { id = (long)kinds.Insert("upgrade_files", (JObject)f)["id"], success = true }).ToList() };
+                case "GetEnvitonmentStatusCommand":
+                    return new { Orders = orders.Count, Products = products.Count, Customers = kinds["customers"].Count, UpgradeFiles = kinds["upgrade_files"].Count };
             }
             return null;
+        }
+
+        // The orders whose status is one of order_statuses (all when none is given), at most limit of them (0: no limit).
+        IEnumerable<JObject> ByStatus(JObject data)
+        {
+            var statuses = List(data["order_statuses"]).Select(s => (string)s).ToList();
+            var listed = orders.Where(o => statuses.Count == 0 || statuses.Contains((string)o["Status"]?["id"]));
+            return (int)data["limit"] > 0 ? listed.Take((int)data["limit"]) : listed;
+        }
+
+        // Adds each entry as a new product (marked by mark) with the next free id; the result carries the entry's local_id.
+        ResultList Create(JToken entries, Action<JObject> mark)
+        {
+            var results = new ResultList();
+            foreach (var entry in List(entries))
+            {
+                var product = (JObject)entry.DeepClone();
+                product["id"] = products.Select(x => (long)x["id"]).DefaultIfEmpty().Max() + 1;
+                mark(product);
+                products.Add(product);
+                results.Results.Add(new Result { id = (long?)entry["local_id"] ?? 0, success = true, message = product["id"].ToString() });
+            }
+            return results;
+        }
+
+        // A customer is known by its symbol: a known one is refused unless overwrite is set, then its fields are replaced.
+        // The tax id also goes to the field meta_field_nip names. The result carries the caller's id and the relay's one.
+        Result CreateCustomer(JObject customer, JObject data)
+        {
+            long id;
+            long.TryParse((string)customer["id"], out id);
+            var known = kinds["customers"].FirstOrDefault(c => (string)c["symbol"] == (string)customer["symbol"]);
+            if (known != null && !(bool)data["overwrite"])
+                return new Result { id = id, success = false, message = String.Format("Klient o symbolu {0} już istnieje", customer["symbol"]) };
+            var fields = (JObject)customer.DeepClone();
+            fields.Remove("id");
+            if (!String.IsNullOrEmpty((string)data["meta_field_nip"]))
+                fields[(string)data["meta_field_nip"]] = customer["vat_id"];
+            if (known == null)
+                known = kinds.Insert("customers", fields);
+            else
+                known.Merge(fields);
+            return new Result { id = id, success = true, message = known["id"].ToString() };
+        }
+
+        static JObject Extended(JObject order)
+        {
+            if (!(order["ExtendedProperties"] is JObject))
+                order["ExtendedProperties"] = new JObject();
+            return (JObject)order["ExtendedProperties"];
         }
 
         class Result
@@ -133,7 +231,7 @@ namespace Stubs
             var results = new ResultList();
             foreach (var entry in List(entries))
             {
-                var id = (long)entry[key];
+                var id = (long?)entry[key] ?? 0;
                 var item = items.FirstOrDefault(i => (long)i["id"] == id);
                 if (item != null)
                     change(item, entry);
