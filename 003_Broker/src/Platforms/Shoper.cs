@@ -406,7 +406,7 @@ namespace Broker.Platforms
 
                         if (tmp_currency == null)
                         {
-                            throw new Exception($"Nieprawidłowa waluta zamówienia '{order.status_id}'");
+                            throw new Exception($"Nieprawidłowa waluta zamówienia '{order.currency_id}'");
                         }
 
                         OrderListItem item = new OrderListItem();
@@ -491,7 +491,7 @@ namespace Broker.Platforms
 
                     if (tmp_currency == null)
                     {
-                        throw new Exception($"Nieprawidłowa waluta zamówienia '{order.status_id}'");
+                        throw new Exception($"Nieprawidłowa waluta zamówienia '{order.currency_id}'");
                     }
 
                     Order _order = new Order();

@@ -108,6 +108,15 @@ namespace Broker.Tests.Shoper
         }
 
         [Fact]
+        public void OrderInACurrencyTheShopDoesNotListNamesTheCurrency()
+        {
+            Write("orders", @"[{""order_id"": 3, ""status_id"": 1, ""currency_id"": 9, ""billing_address"": {}, ""delivery_address"": {}}]");
+
+            var ex = Assert.ThrowsAny<Exception>(() => Connector().GetOrderListCommand(null, new List<string> { "1" }, 10));
+            Assert.Contains("waluta zamówienia '9'", ex.Message);
+        }
+
+        [Fact]
         public void StatusesPaymentsAndShippingsComeFromTheShop()
         {
             var shop = Connector();
