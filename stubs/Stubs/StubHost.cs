@@ -34,6 +34,7 @@ namespace Stubs
             { "shoplo", dir => new Shoplo(dir) },
             { "sellasist", dir => new Sellasist(dir) },
             { "telvatro", dir => new Telvatro(dir) },
+            { "shoper", dir => new Shoper(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
