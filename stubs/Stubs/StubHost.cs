@@ -24,6 +24,7 @@ namespace Stubs
         {
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
+            { "shopify", dir => new Shopify(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();

@@ -370,7 +370,8 @@ namespace Broker.Platforms
 
         public override TestCommandResult TestCommand()
         {
-            throw new NotImplementedException();
+            GetClient().Test();
+            return new TestCommandResult();
         }
 
         public override CommandResults UpdateFinalVariantDataCommand()
