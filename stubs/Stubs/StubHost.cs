@@ -25,6 +25,7 @@ namespace Stubs
             { "updates", dir => new Updates(dir) },
             { "relay", dir => new Relay(dir) },
             { "shopify", dir => new Shopify(dir) },
+            { "valrilix", dir => new Valrilix(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();

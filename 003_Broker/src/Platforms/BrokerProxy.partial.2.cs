@@ -256,7 +256,8 @@ namespace Broker.Platforms
 
         public override TestCommandResult TestCommand()
         {
-            throw new NotImplementedValrilixException();
+            client.Test();
+            return new TestCommandResult();
         }
 
         public override CommandResults UpdateFinalVariantDataCommand()
