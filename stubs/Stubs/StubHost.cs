@@ -35,6 +35,8 @@ namespace Stubs
             { "sellasist", dir => new Sellasist(dir) },
             { "telvatro", dir => new Telvatro(dir) },
             { "shoper", dir => new Shoper(dir) },
+            { "shopify", dir => new Shopify(dir) },
+            { "valrilix", dir => new Valrilix(dir) },
         };
 
         readonly HttpListener listener = new HttpListener();
