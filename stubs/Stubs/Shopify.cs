@@ -1,5 +1,5 @@
 // Stands in for a Shopify shop's Admin REST API (the Shopify connector, settings ShopifyShopUrl, ShopifyApiKey,
-// ShopifyPassword): {ShopifyShopUrl}/admin/api/<version>/... and /admin/oauth/access_scopes.json, HTTP Basic with the
+// ShopifyPassword): {ShopifyShopUrl}/admin/api/<version>/..., HTTP Basic with the
 // api_key and password of auth.json in its data folder (anything else gets 401 and the API's "errors" answer).
 // Orders, products (each with its variants), locations and inventory levels are the arrays of orders.json,
 // products.json, locations.json and inventory_levels.json there, kept in memory. Lists page by a cursor: an answer
@@ -36,11 +36,6 @@ namespace Stubs
             if (auth["api_key"] == null || login != auth["api_key"] + ":" + auth["password"])
             {
                 Collections.Json(context, new { errors = "[API] Invalid API key or access token (unrecognized login or wrong password)" }, 401);
-                return;
-            }
-            if (path == "admin/oauth/access_scopes.json")
-            {
-                Collections.Json(context, new { access_scopes = (auth["scopes"] ?? new JArray()).Select(s => new { handle = (string)s }) });
                 return;
             }
             var match = Regex.Match(path, @"^admin/api/[^/]+/(\w+)(?:/(\w+))?\.json$");

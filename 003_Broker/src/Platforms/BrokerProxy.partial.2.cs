@@ -256,8 +256,7 @@ namespace Broker.Platforms
 
         public override TestCommandResult TestCommand()
         {
-            client.Test();
-            return new TestCommandResult();
+            throw new NotImplementedValrilixException();
         }
 
         public override CommandResults UpdateFinalVariantDataCommand()

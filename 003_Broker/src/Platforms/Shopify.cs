@@ -370,8 +370,7 @@ namespace Broker.Platforms
 
         public override TestCommandResult TestCommand()
         {
-            GetClient().Test();
-            return new TestCommandResult();
+            throw new NotImplementedException();
         }
 
         public override CommandResults UpdateFinalVariantDataCommand()

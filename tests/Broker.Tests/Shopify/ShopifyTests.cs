@@ -204,11 +204,9 @@ namespace Broker.Tests.Shopify
         }
 
         [Fact]
-        public void TestsTheConnectionWithTheShopsCredentials()
+        public void AWrongPasswordGetsTheApisAnswer()
         {
-            Connector().TestCommand();
-
-            var ex = Assert.Throws<Exception>(() => Connector("wrong").TestCommand());
+            var ex = Assert.Throws<Exception>(() => Connector("wrong").GetProductsListCommand(0, false));
             Assert.Contains("401", ex.Message);
         }
     }

@@ -169,9 +169,7 @@ namespace Broker.Tests.Valrilix
         [Fact]
         public void AWrongKeyGetsTheServicesFault()
         {
-            Connector().TestCommand();
-
-            var ex = Assert.ThrowsAny<Exception>(() => Connector("wrong").TestCommand());
+            var ex = Assert.ThrowsAny<Exception>(() => Connector("wrong").GetOrderStatusesCommand());
             Assert.Contains("Nieprawidłowy klucz API", ex.Message);
         }
     }
