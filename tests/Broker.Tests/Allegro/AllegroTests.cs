@@ -228,7 +228,7 @@ namespace Broker.Tests.Allegro
             window.SetApartmentState(ApartmentState.STA);
             window.Start();
 
-            var form = Wait(() => Application.OpenForms.OfType<AllegroClient.SignatureCopyForm>().FirstOrDefault(f => f.Controls.OfType<DataGridView>().Single().RowCount == 2));
+            var form = Wait(() => Application.OpenForms.OfType<AllegroClient.SignatureCopyForm>().FirstOrDefault(f => f.Controls.OfType<DataGridView>().Single().RowCount == 2 && f.Controls.OfType<ToolStrip>().All(t => t.Enabled)));
             form.Invoke(new Action(() => form.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Wykonaj").PerformClick()));
             var done = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form));
             form.Invoke(new Action(() => done.Close()));
