@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Windows.Forms;
 using Broker.BrokerTypes;
 using Broker.Tests.BrokerTypes;
@@ -224,29 +223,32 @@ namespace Broker.Tests.Allegro
         public void SignatureCopyWindowWritesTheGtinToTheTickedOffers()
         {
             var allegro = (Platforms.Allegro)Connector();
-            var window = new Thread(() => allegro.SignatureCopyForm(null)) { IsBackground = true };
-            window.SetApartmentState(ApartmentState.STA);
-            window.Start();
-
-            var form = Wait(() => Application.OpenForms.OfType<AllegroClient.SignatureCopyForm>().FirstOrDefault(f => f.Controls.OfType<DataGridView>().Single().RowCount == 2 && f.Controls.OfType<ToolStrip>().All(t => t.Enabled)));
-            form.Invoke(new Action(() => form.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Wykonaj").PerformClick()));
-            var done = Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form));
-            form.Invoke(new Action(() => done.Close()));
-            form.Invoke(new Action(() => form.Close()));
-
-            Assert.True(window.Join(10000));
-            Assert.Equal(new[] { "5901234123457", "5901234123464" }, allegro.GetProductsListCommand(0, false).ProductListItem.Select(p => p.symbol));
-        }
-
-        static T Wait<T>(Func<T> find) where T : class
-        {
-            for (var i = 0; i < 200; i++, Thread.Sleep(100))
+            var clicked = false;
+            var started = DateTime.Now;
+            // The window runs modal on this thread; a timer in its message loop clicks "Wykonaj" once the loaded list is
+            // unlocked, then closes the "Zakończono" box and the window (or both after 20 s).
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
             {
-                var found = find();
-                if (found != null)
-                    return found;
-            }
-            throw new TimeoutException();
+                var form = Application.OpenForms.OfType<AllegroClient.SignatureCopyForm>().FirstOrDefault();
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form);
+                if (box != null || DateTime.Now - started > TimeSpan.FromSeconds(20))
+                {
+                    box?.Close();
+                    form?.Close();
+                }
+                else if (!clicked && form != null && form.Controls.OfType<DataGridView>().Single().RowCount == 2 && form.Controls.OfType<ToolStrip>().All(t => t.Enabled))
+                {
+                    clicked = true;
+                    form.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Wykonaj").PerformClick();
+                }
+            };
+            timer.Start();
+            allegro.SignatureCopyForm(null);
+            timer.Dispose();
+
+            Assert.True(clicked);
+            Assert.Equal(new[] { "5901234123457", "5901234123464" }, allegro.GetProductsListCommand(0, false).ProductListItem.Select(p => p.symbol));
         }
 
         [Fact]
