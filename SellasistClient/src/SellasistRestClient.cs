@@ -302,8 +302,6 @@ namespace SellasistClient
         {
             var body = new
             {
-                date = order.date.ToString(date_format, CultureInfo.InvariantCulture),
-                status = order.Status == null ? (int?)null : Convert.ToInt32(order.Status.id),
                 email = order.CustomerPayment?.email,
                 comment = order.notes,
                 total = order.total,

@@ -92,10 +92,10 @@ namespace Stubs
                 var orders = data["orders"].Where(o => statuses == null || statuses.Contains((string)o["status"]));
                 if (query["isOrderDocument"] != null)
                     orders = orders.Where(o => (o["orderDocuments"]?.Any() ?? false) == (query["isOrderDocument"] == "1"));
-                orders = query["sort"] == "orderedAtAsc" ? orders.OrderBy(o => (DateTime?)o["orderedAt"]) : orders.OrderByDescending(o => (DateTime?)o["orderedAt"]);
+                orders = orders.OrderByDescending(o => (DateTime?)o["orderedAt"]);
                 Page(context, "orders", orders.ToList());
             }
-            else if (p[0] == "orders" && p.Length == 3 && p[2] == "map" && method == "GET")
+            else if (p[0] == "orders" && p.Length == 3 && p[2] == "map" && method == "GET" && new[] { "status", "payment", "platform" }.Contains(p[1]))
                 Collections.Json(context, new JArray(data[p[1]]));
             else if (p[0] == "orders")
             {

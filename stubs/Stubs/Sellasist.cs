@@ -74,7 +74,10 @@ namespace Stubs
                 case "GET products/images":
                     return data.Get(name, id)?["images"] ?? new JArray();
                 case "POST orders":
-                    return WithStatus((JObject)body) ? new JObject { ["id"] = data.Insert(name, (JObject)body)["id"] } : null;
+                    // a new order is dated now and gets the shop's first status
+                    body["date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    body["status"] = data["statuses"].FirstOrDefault()?.DeepClone();
+                    return new JObject { ["id"] = data.Insert(name, (JObject)body)["id"] };
                 case "POST products":
                     return new JObject { ["id"] = data.Insert(name, (JObject)body)["id"] };
                 case "PUT orders/{id}":

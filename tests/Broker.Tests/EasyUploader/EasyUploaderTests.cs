@@ -26,18 +26,27 @@ namespace Broker.Tests.EasyUploader
         {
             Execute(null, "CREATE DATABASE " + database + " CHARACTER SET utf8mb4");
             Execute(database, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "easyuploader.sql")));
-            Execute(database, "INSERT INTO order_statuses VALUES (@p0, @p1), (@p2, @p3)", "new", "Nowe", "sent", "Wysłane");
-            Execute(database, "INSERT INTO payment_methods VALUES (@p0, @p1), (@p2, @p3)", "transfer", "Przelew", "cod", "Pobranie");
-            Execute(database, "INSERT INTO shipping_methods VALUES (@p0, @p1), (@p2, @p3)", "dpd", "Kurier DPD", "inpost", "Paczkomat");
-            Execute(database, "INSERT INTO categories (id, parent_id, name) VALUES (1, 0, @p0), (2, 1, @p1)", "Narzędzia", "Młotki");
-            Execute(database, "INSERT INTO products (KOD, EAN, name, price_gross, quantity, category_id) VALUES (@p0, @p1, @p2, 24.60, 10, 2), (@p3, NULL, @p4, 12.30, 3, 1)",
-                "MLT-1", "5900000000011", "Młotek", "KLC-2", "Klucz");
-            Execute(database, "INSERT INTO product_images VALUES (1, 0, @p0)", "http://img.example/mlt-1.jpg");
-            Execute(database, "INSERT INTO orders (account_id, number, created, status_id, payment_method_id, shipping_method_id, shipping_cost, buyer_name, delivery_city) VALUES"
-                + " (7, @p0, '2026-03-01 10:00', 'new', 'transfer', 'dpd', 12.30, @p1, @p2), (7, @p3, '2026-03-02 10:00', 'sent', 'cod', NULL, 0, @p4, NULL),"
-                + " (8, @p5, '2026-03-03 10:00', 'new', 'cod', NULL, 0, @p6, NULL)", "EU/1", "Jan Nowak", "Kraków", "EU/2", "Ewa Kowalska", "EU/3", "Obcy");
-            Execute(database, "INSERT INTO order_positions (order_id, product_id, symbol, name, quantity, price_gross, vat_rate) VALUES"
-                + " (1, 1, @p0, @p1, 2, 24.60, 23), (2, 2, @p2, @p3, 1, 12.30, 23), (3, 2, @p2, @p3, 5, 12.30, 23)", "MLT-1", "Młotek", "KLC-2", "Klucz");
+            Insert("order_statuses", null, new object[] { "new", "Nowe" }, new object[] { "sent", "Wysłane" });
+            Insert("payment_methods", null, new object[] { "transfer", "Przelew" }, new object[] { "cod", "Pobranie" });
+            Insert("shipping_methods", null, new object[] { "dpd", "Kurier DPD" }, new object[] { "inpost", "Paczkomat" });
+            Insert("categories", "id, parent_id, name", new object[] { 1, 0, "Narzędzia" }, new object[] { 2, 1, "Młotki" });
+            Insert("products", "KOD, EAN, name, price_gross, quantity, category_id",
+                new object[] { "MLT-1", "5900000000011", "Młotek", 24.60m, 10, 2 }, new object[] { "KLC-2", null, "Klucz", 12.30m, 3, 1 });
+            Insert("product_images", null, new object[] { 1, 0, "http://img.example/mlt-1.jpg" });
+            Insert("orders", "account_id, number, created, status_id, payment_method_id, shipping_method_id, shipping_cost, buyer_name, delivery_city",
+                new object[] { 7, "EU/1", new DateTime(2026, 3, 1, 10, 0, 0), "new", "transfer", "dpd", 12.30m, "Jan Nowak", "Kraków" },
+                new object[] { 7, "EU/2", new DateTime(2026, 3, 2, 10, 0, 0), "sent", "cod", null, 0, "Ewa Kowalska", null },
+                new object[] { 8, "EU/3", new DateTime(2026, 3, 3, 10, 0, 0), "new", "cod", null, 0, "Obcy", null });
+            Insert("order_positions", "order_id, product_id, symbol, name, quantity, price_gross, vat_rate",
+                new object[] { 1, 1, "MLT-1", "Młotek", 2, 24.60m, 23 }, new object[] { 2, 2, "KLC-2", "Klucz", 1, 12.30m, 23 }, new object[] { 3, 2, "KLC-2", "Klucz", 5, 12.30m, 23 });
+        }
+
+        // Inserts the rows into the test's database, every value a parameter.
+        void Insert(string table, string columns, params object[][] rows)
+        {
+            var n = 0;
+            var values = String.Join(", ", rows.Select(row => "(" + String.Join(", ", row.Select(v => "@p" + n++)) + ")"));
+            Execute(database, "INSERT INTO " + table + (columns == null ? "" : " (" + columns + ")") + " VALUES " + values, rows.SelectMany(row => row).ToArray());
         }
 
         void Execute(string db, string sql, params object[] values)
@@ -47,7 +56,7 @@ namespace Broker.Tests.EasyUploader
                 connection.Open();
                 var command = new MySqlCommand(sql, connection);
                 for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                    command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
                 command.ExecuteNonQuery();
             }
         }
