@@ -2,7 +2,7 @@
 // client defines. POST api/oauth/v2/token (password grant, checked against users.json [{username, password}]) issues a
 // Bearer token that every api/v1/ call must carry. api/v1/ serves tax-rates, taxons, orders (state[], limit),
 // orders/{id}, payment-methods, products (page, limit; create), products/{code} (read, update) and
-// products/{code}/variants[/{code}] (list, create, update) from the arrays in its data folder (tax-rates.json,
+// products/{code}/variants[/{code}] (create; read, update) from the arrays in its data folder (tax-rates.json,
 // taxons.json, orders.json, payment-methods.json, products.json, variants.json; a variant names its product in
 // productCode), kept in memory. Amounts in answers are integer cents; prices in requests are decimals.
 using System;
@@ -106,12 +106,10 @@ namespace Stubs
             if (parts[2] != "variants")
                 return null;
             var variants = data.List("variants", new Dictionary<string, string> { { "productCode", parts[1] } });
-            if (parts.Length == 3 && method == "GET")
-                return variants;
             if (parts.Length == 3 && method == "POST")
             {
                 var body = VariantFields(JObject.Parse(Collections.Body(context)));
-                var invalid = Invalid("variants", body) ?? InvalidTaxCategory(body);
+                var invalid = Invalid("variants", body);
                 if (invalid != null)
                     return invalid;
                 body["productCode"] = parts[1];
@@ -126,11 +124,7 @@ namespace Stubs
                 return variant;
             if (method == "PATCH")
             {
-                var body = VariantFields(JObject.Parse(Collections.Body(context)));
-                var invalid = InvalidTaxCategory(body);
-                if (invalid != null)
-                    return invalid;
-                variant.Merge(body);
+                variant.Merge(VariantFields(JObject.Parse(Collections.Body(context))));
                 return variant;
             }
             return null;
@@ -143,12 +137,6 @@ namespace Stubs
             if (String.IsNullOrEmpty(code))
                 return "code: This value should not be blank.";
             return data.Get(collection, code, "code") != null ? "code: This code is already used." : null;
-        }
-
-        // A variant's tax category must be one of the tax rates.
-        string InvalidTaxCategory(JObject body)
-        {
-            return body["taxCategory"] != null && data.Get("tax-rates", (string)body["taxCategory"]["code"], "code") == null ? "taxCategory: This value is not valid." : null;
         }
 
         // A product as written (translations, attributes {code, type, value{name}}) in the shape it is read: name from

@@ -1,8 +1,8 @@
 // Stands in for eBay's Trading API (the XML API at Ebay_ServerUrl that the eBay SDK stand-in calls): a POST of
 // "<Call>Request" XML named in X-EBAY-API-CALL-NAME, answered with "<Call>Response" and its Ack. The
-// RequesterCredentials token must be one in users.json [{UserID, eBayAuthToken, Email, UserFirstName, UserLastName}];
+// RequesterCredentials token must be one in users.json [{UserID, eBayAuthToken}];
 // a wrong one, an unknown call or id gets Ack Failure with the API's error. Calls: GetOrders (CreateTimeFrom/To,
-// OrderStatus, SortingOrder, or OrderIDArray; Pagination), GetItem, GetUser, CompleteSale (Paid, Shipped: kept on the
+// OrderStatus, SortingOrder, or OrderIDArray; Pagination), GetItem, CompleteSale (Paid, Shipped: kept on the
 // order and shown by the next GetOrders). Orders and items are orders.json and items.json in its data folder, objects
 // in the Trading API's element shape (repeated elements as arrays, "@currencyID" an attribute, "#text" the value),
 // kept in memory.
@@ -38,14 +38,14 @@ namespace Stubs
             object[] content;
             lock (data)
                 content = user == null ? Error("931", "Auth token is invalid.", "Validation of the authentication token in API request failed.")
-                    : Answer(call, request, user);
+                    : Answer(call, request);
             response.Add(new XElement(Ns + "Ack", content.OfType<XElement>().Any(e => e.Name == Ns + "Errors") ? "Failure" : "Success"), content,
                 new XElement(Ns + "Version", context.Request.Headers["X-EBAY-API-COMPATIBILITY-LEVEL"]));
             context.Response.StatusCode = 200;
             StubHost.Reply(context, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(response.ToString(SaveOptions.DisableFormatting)));
         }
 
-        object[] Answer(string call, XElement request, JObject user)
+        object[] Answer(string call, XElement request)
         {
             switch (call)
             {
@@ -55,10 +55,6 @@ namespace Stubs
                     var item = data.Get("items", (string)request.Element(Ns + "ItemID"), "ItemID");
                     return item == null ? Error("17", "This item cannot be accessed.", "This item cannot be accessed because the listing has been deleted or you are not the seller.")
                         : new object[] { Xml("Item", item) };
-                case "GetUser":
-                    var shown = (JObject)user.DeepClone();
-                    shown.Remove("eBayAuthToken");
-                    return new object[] { Xml("User", shown) };
                 case "CompleteSale":
                     return CompleteSale(request);
             }

@@ -5,7 +5,7 @@
 // orders.json and products.json there, with the service's element names as fields, kept in memory. It answers
 // OrdersStatesList, OrdersList (InStateId, OrdersId, Page from 1, PageSize; 0 pages nothing), ProductsList (BaseSKU,
 // BaseEAN), ProductAdd, AddBasicOption, OptionsStockAndPriceUpdate (by UpdateBySKU or UpdateByEAN), ProductUpdate
-// (by ProductId) and OrderUpdate (NewStateId, NewShippingNumber, NewOuterSystemID); fields sent empty (nil) stay.
+// (by ProductId) and OrderUpdate (NewStateId); fields sent empty (nil) stay.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -104,8 +104,6 @@ namespace Stubs
                     if ((string)argument["NewStateId"] != null && data.Get("states", argument["NewStateId"], "StateId") == null)
                         throw new ArgumentException("Nieznany status " + argument["NewStateId"]);
                     Set(order, argument, "NewStateId", "StateId");
-                    Set(order, argument, "NewShippingNumber", "ShippingNumber");
-                    Set(order, argument, "NewOuterSystemID", "OuterSystemId");
                     return new XElement(Api + "OrderUpdateResponse");
                 default:
                     throw new ArgumentException("Nieznana operacja " + operation);
@@ -134,10 +132,10 @@ namespace Stubs
             var product = data.Get("products", request["ProductId"], "ProductId");
             if (product == null)
                 return new JObject { ["ItemWasFound"] = false, ["ProductId"] = request["ProductId"] };
-            var changed = new[] { "TaxRate", "Active", "Name", "ProducerName", "FullHtmlDescription", "ShortDescription", "CategoryId", "Weight" }
+            var changed = new[] { "Name", "ProducerName", "FullHtmlDescription", "ShortDescription", "Weight" }
                 .Select(f => Set(product, request, f, f)).ToList();
             return new JObject { ["ItemWasFound"] = true, ["ProductId"] = product["ProductId"], ["BaseSKU"] = product["BaseSKU"], ["BaseEAN"] = product["BaseEAN"],
-                ["FieldsChanged"] = changed.Any(c => c), ["HtmlDescriptionChanged"] = changed[4] };
+                ["FieldsChanged"] = changed.Any(c => c), ["HtmlDescriptionChanged"] = changed[2] };
         }
 
         // Copies a field that the request sends with a value; true when it was sent.

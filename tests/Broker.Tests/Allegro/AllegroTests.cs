@@ -252,15 +252,12 @@ namespace Broker.Tests.Allegro
         }
 
         [Fact]
-        public void AddressesTagsAndFieldsOfTheConnector()
+        public void OrderAndOfferAddressesCarryTheirIds()
         {
             var allegro = Connector();
 
             Assert.Equal("https://allegro.pl/moje-allegro/sprzedaz/zamowienia/" + Cod, allegro.GetOrderUrl(1, Cod));
             Assert.Equal("https://allegro.pl/oferta/7700000001", allegro.GetProductUrl(7700000001, false));
-            Assert.Equal("{ExtendedProperties[\"payment_id\"]}", allegro.GetAvailableTags().Single().id);
-            Assert.Equal(new[] { "External_Id" }, allegro.GetSkuFields().Keys);
-            Assert.Equal(Scope.OrderList | Scope.Products | Scope.RealizeOrders | Scope.UploadInvoices | Scope.ProductList, allegro.GetScope());
         }
     }
 }

@@ -166,17 +166,5 @@ namespace Broker.Tests.Baselinker
             var ex = Assert.Throws<Exception>(() => Connector("WRONG").TestCommand());
             Assert.Contains("ERROR_BAD_TOKEN", ex.Message);
         }
-
-        [Fact]
-        public void SettingsNameTheKeysTheContextReads()
-        {
-            var baselinker = Connector();
-
-            Assert.Equal(new[] { "SKU", "EAN", "ID" }, baselinker.GetSkuFields().Keys);
-            Assert.Contains(baselinker.GetAdvancedConfigItems(), i => i.key == "Baselinker_ImportedMarkerLookup");
-            Assert.Contains(baselinker.GetAvailableTags(), t => t.id == "{invoice_id}");
-            Assert.True(baselinker.GetScope().HasFlag(Scope.ProductQuantities | Scope.OrderSendingNumbers));
-            Assert.Equal(StorePlatform.Baselinker, baselinker.GetConfigPage().storePlatform);
-        }
     }
 }

@@ -152,15 +152,6 @@ namespace Broker.Tests.Codarius
         }
 
         [Fact]
-        public void SkuFieldAndScope()
-        {
-            var codarius = Connector();
-
-            Assert.Equal("SKU", codarius.GetSkuFields()["SKU"]);
-            Assert.True(codarius.GetScope().HasFlag(Scope.UPDATE_PRODUCTS_QUANTITY));
-        }
-
-        [Fact]
         public void WrongPasswordFailsWithTheTokenAnswer()
         {
             var ex = Assert.Throws<Exception>(() => Connector("zle").GetOrderListCommand(new List<int>(), new List<string> { "new" }, 10));

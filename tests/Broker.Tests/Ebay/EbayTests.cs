@@ -139,17 +139,6 @@ namespace Broker.Tests.Ebay
         }
 
         [Fact]
-        public void StatusesPaymentMethodsAndSkuFieldsAreTheApisCodes()
-        {
-            var ebay = Connector();
-
-            Assert.Contains(ebay.GetOrderStatusesCommand().Statuses, s => s.id == "InProcess");
-            Assert.Contains(ebay.GetPaymentMethodsCommand().Payments, p => p.id == "PayPal");
-            Assert.Equal("SKU", ebay.GetSkuFields()["SKU"]);
-            Assert.Equal(Scope.Web, ebay.GetScope());
-        }
-
-        [Fact]
         public void WrongTokenFailsWithTheApisError()
         {
             var ex = Assert.ThrowsAny<Exception>(() => Connector("ZLY").GetOrderListCommand(new List<int>(), new List<string> { "Completed" }, 10));

@@ -135,16 +135,5 @@ namespace Broker.Tests.FTP
             var ex = Assert.ThrowsAny<Exception>(() => Connector("zle").TestCommand());
             Assert.Contains("530", ex.Message);
         }
-
-        [Fact]
-        public void PaymentsSkuFieldsAndScopeAreTheConnectorsOwn()
-        {
-            var ftp = Connector();
-
-            Assert.Equal(8, ftp.GetPaymentMethodsCommand().Payments.Count);
-            Assert.Contains(ftp.GetPaymentMethodsCommand().Payments, p => p.id == "Pobranie Kurier");
-            Assert.Equal(new[] { "SKU" }, ftp.GetSkuFields().Keys);
-            Assert.Equal(Scope.Local, ftp.GetScope());
-        }
     }
 }

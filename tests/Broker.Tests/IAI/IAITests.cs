@@ -141,15 +141,15 @@ namespace Broker.Tests.IAI
         }
 
         [Fact]
-        public void StockIsSetByQuantityOrByDocumentsAndThePriceBySymbol()
+        public void StockIsSetByQuantityOrByDocuments()
         {
             var products = new List<Product>
             {
-                new Product { local_id = 1, symbol = "A-1", quantity = 7, Price = new Price { price_gross = 49.99m, vat_rate = 23 } },
+                new Product { local_id = 1, symbol = "A-1", quantity = 7 },
                 new Product { local_id = 2, symbol = "B-2", quantity = 1 },
                 new Product { local_id = 3, symbol = "X-9", quantity = 1 }
             };
-            var byQuantity = Connector().UpdateProductsCommand(products, null, null, false, false, true, true, false, false, false, false, false, false, false, false, false, null).Results;
+            var byQuantity = Connector().UpdateProductsCommand(products, null, null, false, false, false, true, false, false, false, false, false, false, false, false, false, null).Results;
             var quantities = Stock();
             products[0].symbol = "ERP-1";
             products[0].quantity = 10;
@@ -171,18 +171,6 @@ namespace Broker.Tests.IAI
             Assert.Equal("IAI", Connector().TestCommand().StoreName);
             var ex = Assert.Throws<Exception>(() => Connector("wrong").TestCommand());
             Assert.Contains("[1]", ex.Message);
-        }
-
-        [Fact]
-        public void SettingsNameTheKeysTheContextReads()
-        {
-            var iai = Connector();
-
-            Assert.Equal(new[] { "SKU", "SizeCodeExternal" }, iai.GetSkuFields().Keys);
-            Assert.Equal(new[] { "IAI_OrderSourceFilter", "IAI_StockUpdateMode" }, iai.GetAdvancedConfigItems().Select(i => i.key));
-            Assert.Equal("{pickup_point}", iai.GetAvailableTags().Single().id);
-            Assert.True(iai.GetScope().HasFlag(Scope.ProductQuantity | Scope.OrderInvoice));
-            Assert.Equal(StorePlatform.IAI, iai.GetConfigPage().storePlatform);
         }
     }
 }

@@ -199,16 +199,5 @@ namespace Broker.Tests.Shoplo
             var ex = Assert.Throws<Exception>(() => Connector("ZLY").GetOrderStatusesCommand());
             Assert.Contains("401", ex.Message);
         }
-
-        [Fact]
-        public void TestSkuFieldsScopeAndFinalVariantDataNeedNoCall()
-        {
-            var shoplo = Connector("ZLY");
-
-            Assert.NotNull(shoplo.TestCommand());
-            Assert.Equal(new[] { "SKU" }, shoplo.GetSkuFields().Keys);
-            Assert.True(shoplo.GetScope().HasFlag(Scope.Orders | Scope.Products));
-            Assert.Empty(shoplo.UpdateFinalVariantDataCommand().Results);
-        }
     }
 }

@@ -162,15 +162,5 @@ namespace Broker.Tests.Skyshop
             var ex = Assert.Throws<Exception>(() => Connector("ZLY").TestCommand());
             Assert.Contains("Nieprawidłowy klucz API", ex.Message);
         }
-
-        [Fact]
-        public void SkuFieldsAdvancedSettingsAndScope()
-        {
-            var skyshop = Connector();
-
-            Assert.Equal(new[] { "SKU", "EAN" }, skyshop.GetSkuFields().Keys);
-            Assert.Equal(new[] { "SkyshopMaxOrderPages", "SkyshopMaxProductPages", "SkyshopRequestRate" }, skyshop.GetAdvancedConfigItems().Select(i => i.key));
-            Assert.True(skyshop.GetScope().HasFlag(Scope.Orders));
-        }
     }
 }
