@@ -28,8 +28,7 @@ namespace Stubs
 
         public void Serve(HttpListenerContext context, string path)
         {
-            var form = Collections.Body(context).Split('&').Select(f => f.Split(new[] { '=' }, 2))
-                .ToDictionary(f => WebUtility.UrlDecode(f[0]), f => f.Length > 1 ? WebUtility.UrlDecode(f[1]) : "");
+            var form = Collections.Form(Collections.Body(context)).ToDictionary(f => f.Key, f => f.Value);
             JObject answer;
             if (path != "connector.php")
                 answer = Error("ERROR_UNKNOWN_ADDRESS", "Nieznany adres " + path);

@@ -167,8 +167,7 @@ namespace Stubs
         // The password grant: a form of grant_type, username and password.
         void Token(HttpListenerContext context)
         {
-            var form = Collections.Body(context).Split('&').Select(p => p.Split(new[] { '=' }, 2))
-                .ToDictionary(p => WebUtility.UrlDecode(p[0]), p => p.Length > 1 ? WebUtility.UrlDecode(p[1]) : "");
+            var form = Collections.Form(Collections.Body(context)).ToDictionary(f => f.Key, f => f.Value);
             string grant, username, password;
             form.TryGetValue("grant_type", out grant);
             form.TryGetValue("username", out username);

@@ -96,6 +96,13 @@ namespace Stubs
                 return reader.ReadToEnd();
         }
 
+        // The fields of a form-encoded text (a body, or a query without its '?'), in their order.
+        public static List<KeyValuePair<string, string>> Form(string text)
+        {
+            return text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(new[] { '=' }, 2))
+                .Select(f => new KeyValuePair<string, string>(WebUtility.UrlDecode(f[0]), f.Length > 1 ? WebUtility.UrlDecode(f[1]) : "")).ToList();
+        }
+
         // Answers value as JSON with the given status.
         public static void Json(HttpListenerContext context, object value, int status = 200)
         {

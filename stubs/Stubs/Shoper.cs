@@ -57,7 +57,7 @@ namespace Stubs
             lock (data)
             {
                 if (path == "webapi/rest/auth")
-                    answer = Login(body.Split('&').Select(p => p.Split('=')).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p.Length > 1 ? p[1] : "")));
+                    answer = Login(Collections.Form(body).ToDictionary(p => p.Key, p => p.Value));
                 else if (!path.StartsWith("webapi/rest/"))
                     answer = Fail(404, "not_found", "Nieznany adres");
                 else if (!header.StartsWith("Bearer ") || !tokens.Contains(header.Substring(7)))

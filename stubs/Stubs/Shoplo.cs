@@ -26,8 +26,8 @@ namespace Stubs
         public void Serve(HttpListenerContext context, string path)
         {
             var request = context.Request;
-            var query = Form(request.Url.Query.TrimStart('?'));
-            var body = request.HttpMethod == "GET" ? new List<KeyValuePair<string, string>>() : Form(Collections.Body(context));
+            var query = Collections.Form(request.Url.Query.TrimStart('?'));
+            var body = request.HttpMethod == "GET" ? new List<KeyValuePair<string, string>>() : Collections.Form(Collections.Body(context));
             if (!Signed(request, query.Concat(body)))
             {
                 Collections.Json(context, new JObject { ["error"] = "Invalid OAuth signature or token" }, 401);
@@ -145,12 +145,6 @@ namespace Stubs
         static string Encode(string text)
         {
             return String.Concat(Encoding.UTF8.GetBytes(text ?? "").Select(b => (b >= 'A' && b <= 'Z') || (b >= 'a' && b <= 'z') || (b >= '0' && b <= '9') || "-._~".IndexOf((char)b) >= 0 ? ((char)b).ToString() : "%" + b.ToString("X2")));
-        }
-
-        static List<KeyValuePair<string, string>> Form(string text)
-        {
-            return text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(new[] { '=' }, 2))
-                .Select(f => new KeyValuePair<string, string>(Uri.UnescapeDataString(f[0].Replace('+', ' ')), f.Length > 1 ? Uri.UnescapeDataString(f[1].Replace('+', ' ')) : "")).ToList();
         }
 
         static string Value(IEnumerable<KeyValuePair<string, string>> fields, string name)

@@ -113,9 +113,7 @@ namespace Stubs
 
         static Dictionary<string, string> Form(string text)
         {
-            return text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(new[] { '=' }, 2))
-                .GroupBy(f => Uri.UnescapeDataString(f[0]))
-                .ToDictionary(g => g.Key, g => Uri.UnescapeDataString(g.Last().Length > 1 ? g.Last()[1].Replace('+', ' ') : ""));
+            return Collections.Form(text).GroupBy(f => f.Key).ToDictionary(g => g.Key, g => g.Last().Value);
         }
 
         static string Value(Dictionary<string, string> p, string name)
