@@ -84,7 +84,8 @@ namespace Stubs
             }
         }
 
-        static string Text(JToken token)
+        // A field's value as text (null for a missing or null field; other than strings as compact JSON).
+        public static string Text(JToken token)
         {
             return token == null || token.Type == JTokenType.Null ? null : token.Type == JTokenType.String ? (string)token : token.ToString(Formatting.None);
         }

@@ -138,6 +138,7 @@ namespace Stubs
                     return new { Customers = kinds["customers"] };
                 case "GetCustomerGroupsCommand":
                     return new { CustomerGroups = kinds["customer_groups"] };
+                // The Broker's CustomerDiscount and SetCustomerStatusItem carry no fields, so no entry names a customer here.
                 case "SetCustomersDiscountCommand":
                     return Each(data["CustomerDiscounts"], "customer_id", kinds["customers"], (c, d) => c["discount"] = d["discount"]);
                 case "SetCustomersStatusCommand":

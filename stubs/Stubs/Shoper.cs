@@ -118,7 +118,7 @@ namespace Stubs
             var filters = query["filters"] == null ? new JObject() : JObject.Parse(query["filters"]);
             var items = data[name].Select(i => View(name, i))
                 .Where(i => filters.Properties().All(f => (f.Value is JObject && f.Value["IN"] != null ? f.Value["IN"] : new JArray(f.Value))
-                    .Any(v => String.Equals(Text(v), Text(i.SelectToken(f.Name)), StringComparison.OrdinalIgnoreCase))))
+                    .Any(v => String.Equals(Collections.Text(v), Collections.Text(i.SelectToken(f.Name)), StringComparison.OrdinalIgnoreCase))))
                 .OrderBy(i => (long?)i[idField] ?? 0).ToList();
             int limit, page;
             limit = Math.Min(Math.Max(int.TryParse(query["limit"], out limit) ? limit : 10, 1), 50);
@@ -139,7 +139,7 @@ namespace Stubs
             if (name != "products")
                 return item;
             var view = (JObject)item.DeepClone();
-            var stocks = data["product-stocks"].Where(s => Text(s["product_id"]) == Text(item["product_id"])).ToList();
+            var stocks = data["product-stocks"].Where(s => Collections.Text(s["product_id"]) == Collections.Text(item["product_id"])).ToList();
             var main = stocks.FirstOrDefault(s => (int?)s["extended"] != 1);
             if (main != null)
             {
@@ -199,7 +199,7 @@ namespace Stubs
             if (name == "orders" && fields != null)
             {
                 body.Remove("additional_fields");
-                var kept = ((item["additional_fields"] as JArray) ?? new JArray()).Where(f => fields[Text(f["field_id"])] == null);
+                var kept = ((item["additional_fields"] as JArray) ?? new JArray()).Where(f => fields[Collections.Text(f["field_id"])] == null);
                 item["additional_fields"] = new JArray(kept.Concat(fields.Properties().Select(f => new JObject { ["field_id"] = int.Parse(f.Name), ["value"] = f.Value })));
             }
             item.Merge(body, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
@@ -239,11 +239,6 @@ namespace Stubs
         static Tuple<int, JToken> Fail(int status, string error, string description)
         {
             return Tuple.Create<int, JToken>(status, new JObject { ["error"] = error, ["error_description"] = description });
-        }
-
-        static string Text(JToken token)
-        {
-            return token == null || token.Type == JTokenType.Null ? null : token.Type == JTokenType.String ? (string)token : token.ToString(Formatting.None);
         }
     }
 }

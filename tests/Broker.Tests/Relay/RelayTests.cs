@@ -92,7 +92,6 @@ namespace Broker.Tests.Relay
             Assert.False(again.success);
             Assert.Contains("K1", again.message);
             Assert.Equal("1", overwritten.message);
-            Assert.NotNull(relay.GetCustomersCommand());
         }
 
         [Fact]

@@ -141,6 +141,7 @@ namespace Broker.Tests.Shopify
 
             Assert.Equal(1001, results.Single().id);
             Assert.True(results.Single().success);
+            Assert.Equal("ZK 1/2026", results.Single().message);
         }
 
         [Fact]
