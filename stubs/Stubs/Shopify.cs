@@ -1,13 +1,12 @@
 // Stands in for a Shopify shop's Admin REST API (the Shopify connector, settings ShopifyShopUrl, ShopifyApiKey,
 // ShopifyPassword): {ShopifyShopUrl}/admin/api/<version>/..., HTTP Basic with the
-// api_key and password of auth.json in its data folder (anything else gets 401 and the API's "errors" answer).
+// api_key and password of an entry of auth.json in its data folder (anything else gets 401 and the API's "errors" answer).
 // Orders, products (each with its variants), locations and inventory levels are the arrays of orders.json,
 // products.json, locations.json and inventory_levels.json there, kept in memory. Lists page by a cursor: an answer
 // with more items sends Link: <...?page_info=X&limit=N>; rel="next". A variant's inventory item is its
 // inventory_item_id with its sku; its inventory_quantity is the sum of its item's levels, once it has any.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -20,20 +19,17 @@ namespace Stubs
     public class Shopify : IStubService
     {
         readonly Collections data;
-        readonly JObject auth;
 
         public Shopify(string dir)
         {
             data = new Collections(dir);
-            var authFile = Path.Combine(dir, "auth.json");
-            auth = File.Exists(authFile) ? JObject.Parse(File.ReadAllText(authFile)) : new JObject();
         }
 
         public void Serve(HttpListenerContext context, string path)
         {
             var header = context.Request.Headers["Authorization"] ?? "";
-            var login = header.StartsWith("Basic ") ? Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))) : null;
-            if (auth["api_key"] == null || login != auth["api_key"] + ":" + auth["password"])
+            var login = (header.StartsWith("Basic ") ? Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))) : "").Split(new[] { ':' }, 2);
+            if (login.Length < 2 || !data.List("auth", new Dictionary<string, string> { { "api_key", login[0] }, { "password", login[1] } }).Any())
             {
                 Collections.Json(context, new { errors = "[API] Invalid API key or access token (unrecognized login or wrong password)" }, 401);
                 return;

@@ -1,14 +1,13 @@
 // Stands in for the Valrilix shop's SOAP service (the Valrilix connector, settings ValrilixServiceUrl and ValrilixApiKey):
 // POST {ValrilixServiceUrl}/Api.asmx, SOAP 1.1 document/literal wrapped in the namespace http://valrilix.pl/soapapi,
-// the key in the ApiKey HTTP header, checked against api_key in auth.json of its data folder (any other key gets a
-// SOAP fault). Order states, orders and products (each with its OptionsList) are the arrays of states.json,
+// the key in the ApiKey HTTP header, checked against the api_key entries of auth.json in its data folder (any other
+// key gets a SOAP fault). Order states, orders and products (each with its OptionsList) are the arrays of states.json,
 // orders.json and products.json there, with the service's element names as fields, kept in memory. It answers
 // OrdersStatesList, OrdersList (InStateId, OrdersId, Page from 1, PageSize; 0 pages nothing), ProductsList (BaseSKU,
 // BaseEAN), ProductAdd, AddBasicOption, OptionsStockAndPriceUpdate (by UpdateBySKU or UpdateByEAN), ProductUpdate
 // (by ProductId) and OrderUpdate (NewStateId); fields sent empty (nil) stay.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -31,13 +30,10 @@ namespace Stubs
         };
 
         readonly Collections data;
-        readonly JObject auth;
 
         public Valrilix(string dir)
         {
             data = new Collections(dir);
-            var authFile = Path.Combine(dir, "auth.json");
-            auth = File.Exists(authFile) ? JObject.Parse(File.ReadAllText(authFile)) : new JObject();
         }
 
         public void Serve(HttpListenerContext context, string path)
@@ -52,7 +48,7 @@ namespace Stubs
             XElement answer;
             try
             {
-                if (auth["api_key"] == null || context.Request.Headers["ApiKey"] != (string)auth["api_key"])
+                if (data.Get("auth", context.Request.Headers["ApiKey"] ?? "", "api_key") == null)
                     throw new ArgumentException("Nieprawidłowy klucz API");
                 lock (data)
                     answer = Answer(call.Name.LocalName, argument == null ? null : Read(argument));

@@ -22,7 +22,7 @@ namespace Broker.Tests.Shopify
         public ShopifyTests()
         {
             Directory.CreateDirectory(Path.Combine(data, "shopify"));
-            Write("auth", @"{""api_key"": ""KEY"", ""password"": ""PASS""}");
+            Write("auth", @"[{""api_key"": ""KEY"", ""password"": ""PASS""}]");
             Write("orders", @"[
                 {""id"": 1001, ""name"": ""#1001"", ""email"": ""jan@example.pl"", ""created_at"": ""2026-12-01T10:00:00Z"", ""currency"": ""PLN"", ""total_price"": ""135.00"",
                  ""financial_status"": ""paid"", ""payment_gateway_names"": [""przelewy24""], ""note_attributes"": [{""name"": ""NIP"", ""value"": ""5250001009""}],

@@ -24,7 +24,7 @@ namespace Broker.Tests.Valrilix
         public ValrilixTests()
         {
             Directory.CreateDirectory(Path.Combine(data, "valrilix"));
-            Write("auth", @"{""api_key"": ""VKEY""}");
+            Write("auth", @"[{""api_key"": ""VKEY""}]");
             Write("states", @"[{""StateId"": 1, ""StateName"": ""Nowe""}, {""StateId"": 2, ""StateName"": ""W realizacji""}, {""StateId"": 3, ""StateName"": ""Wysłane""}]");
             Write("orders", @"[
                 {""OrderId"": 501, ""StateId"": 1, ""CreatedOn"": ""2026-12-01T10:00:00"", ""Email"": ""jan@example.pl"", ""BillingFirstName"": ""Jan"", ""BillingSecondName"": ""Nowak"",
