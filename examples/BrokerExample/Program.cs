@@ -1,6 +1,7 @@
 // The host's part of using the Broker library, shown once: the settings file (BROKER_SETTINGS, else the
-// default file), one connector from BrokerProxy.BrokerProxyFactory, one command run by name with its
-// arguments as a JSON array, the result printed as JSON; or the platform's settings page in a window.
+// default file), one connector from BrokerProxy.BrokerProxyFactory, one or more commands run by name in
+// order on it, each followed by its arguments as a JSON array, each result printed as JSON (the first
+// failure ends the run); or the platform's settings page in a window.
 using Broker;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -18,7 +19,7 @@ namespace BrokerExample
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("BrokerExample PLATFORM COMMAND [ARGUMENTS_JSON_ARRAY]   e.g. SOLVONIX GetOrderListCommand '[[],[],10]'");
+                Console.Error.WriteLine("BrokerExample PLATFORM COMMAND [ARGUMENTS_JSON_ARRAY] [COMMAND [ARGUMENTS_JSON_ARRAY] ...]   e.g. SOLVONIX GetOrderListCommand '[[],[],10]'");
                 Console.Error.WriteLine("BrokerExample PLATFORM settings");
                 return 2;
             }
@@ -29,21 +30,24 @@ namespace BrokerExample
                 return 0;
             }
             var connector = BrokerProxy.BrokerProxyFactory(platform);
-            // a public member of the connector's own type (e.g. RefreshToken) is run by name as well
-            var method = connector.GetType().GetMethods().Single(m => m.Name == args[1] && !m.IsStatic);
-            var json = JArray.Parse(args.Length > 2 ? args[2] : "[]");
-            var arguments = method.GetParameters().Select((p, i) => json[i].ToObject(p.ParameterType)).ToArray();
-            try
+            for (int a = 1; a < args.Length; a++)
             {
-                var result = method.Invoke(connector, arguments);
-                Console.WriteLine(JsonConvert.SerializeObject(result, Formatting.Indented));
-                return 0;
+                // a public member of the connector's own type (e.g. RefreshToken) is run by name as well
+                var method = connector.GetType().GetMethods().Single(m => m.Name == args[a] && !m.IsStatic);
+                var json = JArray.Parse(a + 1 < args.Length && args[a + 1].StartsWith("[") ? args[++a] : "[]");
+                var arguments = method.GetParameters().Select((p, i) => json[i].ToObject(p.ParameterType)).ToArray();
+                try
+                {
+                    var result = method.Invoke(connector, arguments);
+                    Console.WriteLine(JsonConvert.SerializeObject(result, Formatting.Indented));
+                }
+                catch (TargetInvocationException ex)
+                {
+                    Console.Error.WriteLine(ex.InnerException.Message);
+                    return 1;
+                }
             }
-            catch (TargetInvocationException ex)
-            {
-                Console.Error.WriteLine(ex.InnerException.Message);
-                return 1;
-            }
+            return 0;
         }
 
         // The platform's settings page in a plain window; the button tests the values on the page, saved or not.
