@@ -1,10 +1,10 @@
 // Stands in for the Codarius shop API (the Broker's Codarius connector, setting Codarius_ServiceUrl): the REST shape its
 // client defines. POST api/oauth/v2/token (password grant, checked against users.json [{username, password}]) issues a
 // Bearer token that every api/v1/ call must carry. api/v1/ serves tax-rates, taxons, orders (state[], limit),
-// orders/{id}, payment-methods, products (page, limit; create), products/{code} (read, update) and
-// products/{code}/variants[/{code}] (create; read, update) from the arrays in its data folder (tax-rates.json,
-// taxons.json, orders.json, payment-methods.json, products.json, variants.json; a variant names its product in
-// productCode), kept in memory. Amounts in answers are integer cents; prices in requests are decimals.
+// orders/{id}, payment-methods, products (page, limit; create, with images [] when none are sent), products/{code}
+// (read, update) and products/{code}/variants[/{code}] (create; read, update) from the arrays in its data folder
+// (tax-rates.json, taxons.json, orders.json, payment-methods.json, products.json, variants.json; a variant names its
+// product in productCode), kept in memory. Amounts in answers are integer cents; prices in requests are decimals.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,6 +94,7 @@ namespace Stubs
                 if (invalid != null)
                     return invalid;
                 status = 201;
+                body["images"] = body["images"] ?? new JArray();
                 return data.Insert("products", ProductFields(body));
             }
             var product = data.Get("products", parts[1], "code");

@@ -5,7 +5,8 @@
 // text of secret.txt there; the store's settings, when asked, are the object in settings.json (its ShopUrl is the shop
 // address of the URL commands). The other kinds are the arrays customers.json, customer_groups.json, categories.json
 // (with a store_id), languages.json, stores.json, warehouses.json, payment_methods.json and shipping_methods.json, and the
-// files of upgrades are kept as upgrade_files. Every command of the relay connector is answered; another gets 400.
+// files of upgrades are kept as upgrade_files, the JSON of UploadJSONCommand with its method as uploads. Every command of
+// the relay connector is answered; another, or an upload that is no JSON, gets 400.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +52,14 @@ namespace Stubs
                 result = Error(context, 403, "Nieprawidłowy klucz");
             else
                 lock (orders)
-                    result = Answer((string)request["command"], (string)request["platform"], (JObject)request["data"]) ?? Error(context, 400, "Nieobsługiwana komenda " + request["command"]);
+                    try
+                    {
+                        result = Answer((string)request["command"], (string)request["platform"], (JObject)request["data"]) ?? Error(context, 400, "Nieobsługiwana komenda " + request["command"]);
+                    }
+                    catch (JsonReaderException ex)
+                    {
+                        result = Error(context, 400, "Nieprawidłowy JSON: " + ex.Message);
+                    }
             StubHost.Reply(context, "application/json", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result)));
         }
 
@@ -82,23 +90,33 @@ namespace Stubs
                 case "GetOrdersCommand":
                     return Found(orders, List(data["order_ids"]), "Orders", "zamówienia");
                 case "GetOrderStatusesCommand":
-                    return new { Statuses = orders.Select(o => o["Status"]).Where(s => s != null && s.HasValues).GroupBy(s => (string)s["id"]).Select(g => g.First()) };
+                    return new { Statuses = Statuses() };
                 case "SetOrdersAsImportedCommand":
                     return Each(data["OrderImportFlags"], "id", orders, (o, flag) => { o["imported"] = true; o["document"] = flag["notes1"]; });
                 case "SetOrderStatusCommand":
-                    return Each(data["OrderStatusFlags"], "order_id", orders, (o, flag) => o["Status"] = new JObject { ["id"] = flag["status"], ["name"] = flag["status"] });
+                    return Each(data["OrderStatusFlags"], "order_id", orders, (o, flag) => o["Status"] = Statuses().FirstOrDefault(s => (string)s["id"] == (string)flag["status"])?.DeepClone() ?? new JObject { ["id"] = flag["status"], ["name"] = flag["status"] });
                 case "SetOrderShippingNumberCommand":
                     return Each(new JArray(data), "order_id", orders, (o, flag) => o["tracking_number"] = flag["shipping_number"]).Results[0];
                 case "GetProductsListCommand":
-                    return new { ProductListItem = products.Select(p => Pick(p, "id", "parent_id", "is_variant", "is_pack", "symbol", "name")) };
+                    // With skip_variable_main_products a main product that has variants is left out; a store_id keeps that store's products.
+                    var storeId = (int)data["store_id"];
+                    return new
+                    {
+                        ProductListItem = products.Where(p => !(bool)data["skip_variable_main_products"] || !products.Any(v => (long?)v["parent_id"] == (long)p["id"]))
+                            .Where(p => storeId == 0 || (int?)p["store_id"] == storeId).Select(p => Pick(p, "id", "parent_id", "is_variant", "is_pack", "symbol", "name"))
+                    };
                 case "GetProductsCommand":
-                    return Found(products, List(data["product_ids"]).Concat(List(data["variant_ids"])), "Products", "produktu");
+                    // Descriptions and images only when asked for.
+                    var hidden = new[] { "description", "short_description" }.Where(f => !(bool)data["include_descriptions"])
+                        .Concat(new[] { "image_urls", "images" }.Where(f => !(bool)data["include_images"])).ToList();
+                    return Found(products.Select(p => new JObject(p.Properties().Where(f => !hidden.Contains(f.Name)))).ToList(), List(data["product_ids"]).Concat(List(data["variant_ids"])), "Products", "produktu");
                 case "UpdateProductsCommand":
-                    var fields = new Dictionary<string, string> { { "update_name", "name" }, { "update_desc", "description" }, { "update_price", "Price" }, { "update_quantity", "quantity" }, { "update_ean", "ean" }, { "update_weight", "weight" }, { "update_status", "enabled" } };
+                    var fields = new Dictionary<string, string> { { "update_name", "name" }, { "update_desc", "description" }, { "update_price", "Price" }, { "update_quantity", "quantity" }, { "update_ean", "ean" }, { "update_weight", "weight" }, { "update_status", "enabled" },
+                        { "update_images", "image_urls images" }, { "update_categories", "categories" }, { "update_url", "url" }, { "update_attributes", "attributes" }, { "update_short_desc", "short_description" }, { "update_manufacturer", "manufacturer" } };
                     return Each(data["Products"], "id", products, (p, update) =>
                     {
-                        foreach (var field in fields.Where(f => (bool)data[f.Key]))
-                            p[field.Value] = update[field.Value];
+                        foreach (var field in fields.Where(f => (bool)data[f.Key]).SelectMany(f => f.Value.Split(' ')))
+                            p[field] = update[field];
                     });
                 case "CreateProductsCommand":
                     return Create(data["Products"], p => { });
@@ -158,6 +176,9 @@ namespace Stubs
                     return new { ShippingMethods = kinds["shipping_methods"] };
                 case "UpgradeBrokerCommand":
                     return new ResultList { Results = List(data["Files"]).Select(f => new Result { id = (long)kinds.Insert("upgrade_files", (JObject)f)["id"], success = true }).ToList() };
+                case "UploadJSONCommand":
+                    var upload = kinds.Insert("uploads", new JObject { ["method"] = data["method"], ["json"] = JToken.Parse((string)data["json"]) });
+                    return new ResultList { Results = { new Result { id = (long)upload["id"], success = true } } };
                 case "GetEnvitonmentStatusCommand":
                     return new { Orders = orders.Count, Products = products.Count, Customers = kinds["customers"].Count, UpgradeFiles = kinds["upgrade_files"].Count };
             }
@@ -170,6 +191,12 @@ namespace Stubs
             var statuses = List(data["order_statuses"]).Select(s => (string)s).ToList();
             var listed = orders.Where(o => statuses.Count == 0 || statuses.Contains((string)o["Status"]?["id"]));
             return (int)data["limit"] > 0 ? listed.Take((int)data["limit"]) : listed;
+        }
+
+        // The statuses the orders have, each once.
+        IEnumerable<JToken> Statuses()
+        {
+            return orders.Select(o => o["Status"]).Where(s => s != null && s.HasValues).GroupBy(s => (string)s["id"]).Select(g => g.First());
         }
 
         // Adds each entry as a new product (marked by mark) with the next free id; the result carries the entry's local_id.

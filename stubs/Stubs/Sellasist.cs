@@ -3,7 +3,8 @@
 // Collections (JSON arrays in its data folder): orders, statuses, products (with their variants and images inside),
 // categories, storages, suppliers, additional_price_fields, additional_fields (the order fields: {id, name}).
 // Orders: list by status_id and date_from/date_to with offset/limit, get, create, update (status by id, comment), an
-// additional field's value; products: list with offset/limit, get, create, update, images; variants: list, update.
+// additional field's value; documents {order_id, number, file} added to a known order (kept as documents); products: list
+// with offset/limit, get, create, update, images; variants: list, update.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -78,6 +79,8 @@ namespace Stubs
                     body["date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     body["status"] = data["statuses"].FirstOrDefault()?.DeepClone();
                     return new JObject { ["id"] = data.Insert(name, (JObject)body)["id"] };
+                case "POST documents":
+                    return data.Get("orders", body["order_id"]) == null ? null : new JObject { ["id"] = data.Insert(name, (JObject)body)["id"] };
                 case "POST products":
                     return new JObject { ["id"] = data.Insert(name, (JObject)body)["id"] };
                 case "PUT orders/{id}":

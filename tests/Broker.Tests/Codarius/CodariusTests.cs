@@ -127,8 +127,9 @@ namespace Broker.Tests.Codarius
             Assert.Contains("5%", created[1].message);
             var id = long.Parse(created[0].message);
             Assert.Contains(codarius.GetProductsListCommand(0, false).ProductListItem, p => p.id == id && p.symbol == "DZB-1");
-            var product = codarius.GetProductsCommand(new List<long> { id }, new List<long>(), false, false, 0).Products.Single();
+            var product = codarius.GetProductsCommand(new List<long> { id }, new List<long>(), true, true, 0).Products.Single();
             Assert.Equal(49.20m, product.Price.price_gross);
+            Assert.Empty(product.image_urls);
             Assert.Equal("590123", product.ean);
             Assert.Equal(4, (int)Variant("DZB-1")["onHand"]);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Broker.BrokerTypes;
 using Broker.Tests.BrokerTypes;
 using Newtonsoft.Json.Linq;
@@ -26,7 +27,7 @@ namespace Broker.Tests.Relay
                 {""id"": 7, ""Status"": {""id"": ""new"", ""name"": ""Nowe""}, ""total"": 12.30, ""CustomerPayment"": {""first_name"": ""Jan"", ""last_name"": ""Nowak""}},
                 {""id"": 8, ""Status"": {""id"": ""sent"", ""name"": ""Wysłane""}, ""total"": 5}]");
             File.WriteAllText(Path.Combine(data, "relay", "settings.json"), @"{""IdFieldShop"": ""EAN"", ""Stores"": [1, 2], ""ShopUrl"": ""https://sklep.example/""}");
-            File.WriteAllText(Path.Combine(data, "relay", "products.json"), @"[{""id"": 1, ""symbol"": ""KOS"", ""quantity"": 0, ""Price"": {""price_gross"": 100}},
+            File.WriteAllText(Path.Combine(data, "relay", "products.json"), @"[{""id"": 1, ""symbol"": ""KOS"", ""description"": ""Kosz"", ""quantity"": 0, ""Price"": {""price_gross"": 100}},
                 {""id"": 2, ""parent_id"": 1, ""is_variant"": true, ""quantity"": 2, ""Price"": {""price_gross"": 90}}, {""id"": 3, ""parent_id"": 1, ""is_variant"": true, ""quantity"": 3, ""Price"": {""price_gross"": 80}}]");
             File.WriteAllText(Path.Combine(data, "relay", "categories.json"), @"[{""id"": 1, ""name"": ""Kuchnia"", ""store_id"": 1}, {""id"": 2, ""name"": ""Ogród"", ""store_id"": 2}]");
             File.WriteAllText(Path.Combine(data, "relay", "stores.json"), @"[{""id"": ""1"", ""name"": ""Sklep""}]");
@@ -128,9 +129,10 @@ namespace Broker.Tests.Relay
             var relay = Connector("S3CRET");
 
             var cancelled = relay.GetCancelledOrdersCommand(new List<string> { "sent", "new" }, 1).Results;
+            relay.SetOrderStatusCommand(new List<OrderStatusFlag> { new OrderStatusFlag { order_id = 8, status = "new" } });
 
             Assert.Equal("7 Nowe", String.Join(",", cancelled.Select(r => r.id + " " + r.message)));
-            Assert.Equal(2, relay.GetCancelledOrdersCommand(new List<string> { "sent", "new" }, 0).Results.Count);
+            Assert.Equal("7 Nowe,8 Nowe", String.Join(",", relay.GetCancelledOrdersCommand(new List<string> { "sent", "new" }, 0).Results.Select(r => r.id + " " + r.message)));
         }
 
         [Fact]
@@ -147,6 +149,8 @@ namespace Broker.Tests.Relay
             var list = relay.GetProductsListCommand(0, false).ProductListItem;
             Assert.True(list.Single(p => p.id == 4).is_pack);
             Assert.Equal("KOS-S", list.Single(p => p.id == 2).symbol);
+            Assert.Equal(new[] { 2L, 3L, 4L, 5L }, relay.GetProductsListCommand(0, true).ProductListItem.Select(p => p.id));
+            Assert.Equal(new[] { 5L }, relay.GetProductsListCommand(2, false).ProductListItem.Select(p => p.id));
         }
 
         [Fact]
@@ -159,6 +163,7 @@ namespace Broker.Tests.Relay
             Assert.Equal(new[] { 1L }, results.Select(r => r.id));
             var main = relay.GetProductsCommand(new List<long> { 1 }, null, false, false, 0).Products.Single();
             Assert.Equal(new[] { 5m, 80m }, new[] { main.quantity.Value, main.Price.price_gross });
+            Assert.Null(main.description);
         }
 
         [Fact]
@@ -186,6 +191,19 @@ namespace Broker.Tests.Relay
             Assert.Equal(new[] { 1L, 2L }, files.Select(f => f.id));
             Assert.Equal("https://sklep.example/product/3", relay.GetProductUrl(3, true));
             Assert.Equal("https://sklep.example/order/7", relay.GetOrderUrl(7, null));
+        }
+
+        [Fact]
+        public void UploadedJsonIsKeptAndInvalidJsonRefused()
+        {
+            var relay = Connector("S3CRET");
+            var upload = relay.GetType().GetMethod("UploadJSON");
+
+            var results = (CommandResults)upload.Invoke(relay, new object[] { @"{""orders"": [7]}", "orders" });
+
+            Assert.Equal("1 True", String.Join(",", results.Results.Select(r => r.id + " " + r.success)));
+            var ex = Assert.Throws<TargetInvocationException>(() => upload.Invoke(relay, new object[] { "{orders", "orders" }));
+            Assert.Contains("400", ex.InnerException.Message);
         }
 
         [Fact]

@@ -130,6 +130,18 @@ namespace Broker.Tests.Sellasist
         }
 
         [Fact]
+        public void DocumentIsUploadedForAKnownOrderOnly()
+        {
+            var sellasist = Connector();
+            var upload = sellasist.GetType().GetMethod("UploadDocument");
+
+            upload.Invoke(sellasist, new object[] { new SellasistClient.REST.Types.Invoices.PostRequest { order_id = 1, number = "FV 1/2026", file = "JVBERi0=" } });
+
+            var ex = Assert.Throws<System.Reflection.TargetInvocationException>(() => upload.Invoke(sellasist, new object[] { new SellasistClient.REST.Types.Invoices.PostRequest { order_id = 9 } }));
+            Assert.Contains("404", ex.InnerException.Message);
+        }
+
+        [Fact]
         public void ListsAndReadsProductsAndVariants()
         {
             var sellasist = Connector();
