@@ -187,9 +187,9 @@ namespace ShoperREST.Shoper
                     break;
                 }
             }
-            // Distinct runs first, so a duplicate across pages does not use up a slot of limit;
-            // with limit 0 or less every order is returned.
-            return result.Distinct().Take(limit > 0 ? limit : result.Count).OrderByDescending(o => o.order_id);
+            // Distinct runs first, so a duplicate across pages does not use up a slot of limit, and
+            // the sort before the cut keeps the newest; with limit 0 or less every order is returned.
+            return result.Distinct().OrderByDescending(o => o.order_id).Take(limit > 0 ? limit : result.Count);
         }
         /// <summary>
         /// Requests page 0 only to read the reported page count for the same status filter and page

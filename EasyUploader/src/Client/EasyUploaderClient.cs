@@ -383,6 +383,8 @@ namespace EasyUploader.Client
                     values["@id"] = id;
                     MustChange(Execute(sql, values), id);
                 }
+                else if (images)
+                    MustChange(Query("SELECT id FROM products WHERE id = @id", r => id, new Dictionary<string, object> { { "@id", id } }).Count, id);
                 if (images)
                     SaveImages(id, p);
                 return "";

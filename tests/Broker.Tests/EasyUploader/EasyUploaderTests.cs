@@ -126,12 +126,15 @@ namespace Broker.Tests.EasyUploader
                 new Product { local_id = 6, symbol = "X" } }, null, null, null).Results;
             var updated = eu.UpdateProductsCommand(new List<Product> { new Product { local_id = 1, id = 1, name = "Młotek duży", quantity = 7, Price = new Price { price_gross = 30, vat_rate = 8 } } },
                 null, null, false, false, true, true, false, false, false, false, false, false, false, false, false, null).Results.Single();
+            var unknownImages = eu.UpdateProductsCommand(new List<Product> { new Product { local_id = 99, id = 99, image_urls = new List<string> { "http://img.example/b.jpg" } } },
+                null, null, false, false, false, false, true, false, false, false, false, false, false, false, false, null).Results.Single();
             var assigned = eu.AssignProductSymbolCommand(new List<ProductSymbolAssignment> { new ProductSymbolAssignment { product_id = 2, symbol = "KLC-22" }, new ProductSymbolAssignment { product_id = 99, symbol = "Z" } }).Results;
             var products = eu.GetProductsCommand(new List<long> { 1, 2, 3, 99 }, new List<long>(), false, true, 0);
 
             Assert.Equal(new[] { "MLT-1", "KLC-2" }, list.Select(p => p.symbol));
             Assert.Equal(new[] { "3", "Column 'name' cannot be null" }, created.Select(r => r.message));
             Assert.True(updated.success);
+            Assert.Equal("Nie znaleziono rekordu o ID 99", unknownImages.message);
             Assert.Equal(new[] { true, false }, assigned.Select(r => r.success));
             Assert.Equal(new[] { Tuple.Create("MLT-1", "Młotek", 7m, 30m, 8m), Tuple.Create("KLC-22", "Klucz", 3m, 12.3m, 23m), Tuple.Create("SRB-3", "Śrubokręt", 4m, 9.99m, 23m) },
                 products.Products.Select(p => Tuple.Create(p.symbol, p.name, p.quantity.Value, p.Price.price_gross, p.Price.vat_rate)));

@@ -82,7 +82,7 @@ namespace Broker.Tests.Shoper
             Assert.Equal(new[] { 2L, 1L }, all.Select(o => o.id));
             Assert.Equal("Jan Nowak (jan@example.com)", all[1].customer_name);
             Assert.Equal(138m, all[1].total);
-            Assert.Single(limited);
+            Assert.Equal(new[] { 2L }, limited.Select(o => o.id));
         }
 
         [Fact]
