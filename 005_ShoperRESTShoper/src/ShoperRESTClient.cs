@@ -926,7 +926,9 @@ namespace ShoperREST.Shoper
                         string url = GetCommandUrl(String.Format("product-images/{0}", image.gfx_id));
                         client.DeleteCommand(url);
                     }
-                    UploadProductImages(product, product_id);
+                    // The images were deleted above, so an image that could not be sent fails the update.
+                    if (UploadProductImages(product, product_id) < product.images.Count())
+                        throw new Exception("Nie udało się wysłać wszystkich zdjęć produktu");
                 }
             }
 

@@ -444,9 +444,8 @@ namespace ElmeRio
                                                     bool update_short_desc, bool update_weight, bool update_manufacturer)
         {
 
-            // Only price and quantity are checked here, so a call that sets neither is rejected
-            // even if other flags are set.
-            if (!update_price && !update_quantity)
+            // A call that sets none of the flags is rejected.
+            if (!update_price && !update_quantity && !update_name && !update_desc && !update_short_desc && !update_weight && !update_manufacturer)
                 throw new Exception("Nic do zaktualizowania");
 
             CommandResults cr = new CommandResults();

@@ -479,7 +479,7 @@ namespace Shopify.Client
 
                 if (items.fulfillment_order_line_items.Any())
                 {
-                    var result = Request<string>("fulfillments.json", Method.POST, fulfillment);
+                    var result = Request<JObject>("fulfillments.json", Method.POST, fulfillment);
                 }
             }
         }

@@ -78,12 +78,13 @@ namespace Broker.Platforms
 
             List<GetSaleOffersResult.Offer> offers;
             var product_mapping = TranslateProductSymbolsToIdsBySignature(Products, ref results, out offers);
-            // Lookup failures collected by the call above are discarded. Only the per-product
-            // create results are returned.
-            results = new CommandResults();
+            // A product whose lookup failed keeps that failed result and gets no offer, since an
+            // offer for its symbol may already exist.
+            var lookup_failed = results.Results.Select(r => r.id).ToList();
             
             foreach (var product in Products)
             {
+                if (lookup_failed.Contains(product.local_id.Value)) continue;
                 var result = new CommandResult();
                 result.success = true;
 
@@ -571,8 +572,9 @@ namespace Broker.Platforms
             if (context.operations_timeout != null && pending_offer_update_results.Any())
                 GetOperationsResults(pending_offer_update_results, result);
 
-            // oferty, których nie znalazłem
-            var lost_offers = Products.Except(Products.Where(p => product_mapping.Where(pm => pm.Value.Any()).Select(pm => pm.Key).Contains(p.symbol, StringComparer.CurrentCultureIgnoreCase)));
+            // oferty, których nie znalazłem; a blank symbol or a failed lookup already has its result
+            var lost_offers = Products.Except(Products.Where(p => product_mapping.Where(pm => pm.Value.Any()).Select(pm => pm.Key).Contains(p.symbol, StringComparer.CurrentCultureIgnoreCase)))
+                .Where(p => !result.Results.Any(r => r.id == p.local_id.Value));
             foreach (var lost_offer in lost_offers)
             {
                 var r = new CommandResult();
@@ -853,6 +855,7 @@ namespace Broker.Platforms
                     {
                         context.ReadTokensFromTokenFile();
                     }
+                    client = new AllegroRESTClient(context);
                 }
                 var expire_date = AllegroRESTClient.GetTokenExpirationDate(context.access_token, context.serviceType);
                 // Refreshes when the remaining token life is at most tokenLifetimeSeconds.

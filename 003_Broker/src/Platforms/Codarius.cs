@@ -294,7 +294,7 @@ namespace Broker.Platforms
                     item.sub_id = order.number;
                     item.notes = order.notes;
                     // Only the first payment of the order sets the payment method code.
-                    item.payment_method = order.payments.FirstOrDefault().method.code;
+                    item.payment_method = order.payments?.FirstOrDefault()?.method.code;
                     item.total = order._itemsTotal;
                     item.CustomerShipping = new Broker.BrokerTypes.Customer();
                     // The customer id is stored as text because the back office customer id is a
@@ -679,8 +679,9 @@ namespace Broker.Platforms
                     {
                         throw new NotImplementedException("Platforma 'Codarius' nie obsługuje przesyłania atrybutów");
                     }
-                    // Category ids are sent as taxon codes, as in CreateProductsCommand.
-                    if (update_categories)
+                    // Category ids are sent as taxon codes, as in CreateProductsCommand, which also
+                    // sends no taxons for a null category list.
+                    if (update_categories && product.categories != null)
                     {
                         product_data.productTaxons = new ExpandoObject();
                         product_data.productTaxons.taxon = product.categories.Select(c => new

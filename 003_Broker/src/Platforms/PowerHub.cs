@@ -196,10 +196,9 @@ namespace Broker.Platforms
                 }
                 else if(!string.IsNullOrEmpty(order.statusId))
                 {
-                    // This assumes the status id exists among the flags, because statusVal is used
-                    // without a null check.
+                    // A status id that is not among the flags is kept with an empty name.
                     var statusVal = GetClient().flags.Value.FirstOrDefault(f => string.Compare(f.id, order.statusId, true) == 0);
-                    listItem.Status = new IdNamePair(statusVal.id, statusVal.name ?? "");
+                    listItem.Status = new IdNamePair(statusVal?.id ?? order.statusId, statusVal?.name ?? "");
                 }
 
                 ret.Orders.Add(listItem);
@@ -307,9 +306,8 @@ namespace Broker.Platforms
                                                            context.price_field == global::PowerHub.Context.PriceFields.DISCOUNT_PRICE ? product.prices?.discount ?? 0 :
                                                            product.prices?.@default ?? 0;
                                                            
-                    // The vatType read here has no null check on prices, unlike the gross price
-                    // above.
-                    brokerProduct.Price.vat_rate = product.prices.vatType;
+                    // A missing price gives VAT rate 0, as it gives gross price 0 above.
+                    brokerProduct.Price.vat_rate = product.prices?.vatType ?? 0;
                     // The net price is derived from the gross price and the VAT rate with 2
                     // decimal places.
                     brokerProduct.Price.FromGrossToNet(2);
@@ -614,12 +612,10 @@ namespace Broker.Platforms
 
             foreach (var sub_id in sub_ids)
             {
-                // GetOrder is called outside the try block, so a failure while fetching stops the
-                // whole batch. Only failures inside CollectOrder are recorded per order.
-                var orderGet = GetClient().GetOrder(sub_id);
-
+                // A failure while fetching or collecting an order is recorded for that order.
                 try
                 {
+                    var orderGet = GetClient().GetOrder(sub_id);
                     var order = CollectOrder(orderGet);
            
                     ret.Orders.Add(order);
@@ -690,7 +686,7 @@ namespace Broker.Platforms
             else if(!string.IsNullOrEmpty(item.statusId))
             {
                 var statusVal = GetClient().flags.Value.FirstOrDefault(f => string.Compare(f.id, item.statusId, true) == 0);
-                order.Status = new IdNamePair(statusVal.id, statusVal.name ?? "");
+                order.Status = new IdNamePair(statusVal?.id ?? item.statusId, statusVal?.name ?? "");
             }
 
             order.CustomerPayment = new Customer();
@@ -715,25 +711,25 @@ namespace Broker.Platforms
             order.CustomerPayment.email = item.Payer.Email ?? item.ImportInfo.BuyerEmail ?? "";
 
             order.CustomerShipping = new Customer();
-            order.CustomerShipping.id = item.Receiver.ExternalId;
-            order.CustomerShipping.first_name = item.Receiver.FirstName ?? "";
-            order.CustomerShipping.last_name = item.Receiver.LastName ?? "";
-            order.CustomerShipping.name = item.Receiver.CompanyName ?? "";
-            order.CustomerShipping.address = item.Receiver.Street + " " + item.Receiver.HouseNumber + " " + (string.IsNullOrWhiteSpace(item.Receiver.LocalNumber) ? "" : "/" + item.Receiver.LocalNumber);
+            order.CustomerShipping.id = item.Receiver?.ExternalId;
+            order.CustomerShipping.first_name = item.Receiver?.FirstName ?? "";
+            order.CustomerShipping.last_name = item.Receiver?.LastName ?? "";
+            order.CustomerShipping.name = item.Receiver?.CompanyName ?? "";
+            order.CustomerShipping.address = item.Receiver?.Street + " " + item.Receiver?.HouseNumber + " " + (string.IsNullOrWhiteSpace(item.Receiver?.LocalNumber) ? "" : "/" + item.Receiver?.LocalNumber);
             order.CustomerShipping.address = order.CustomerShipping.address.Replace("  ", " ").Trim();
-            order.CustomerShipping.city = item.Receiver.City ?? "";
-            order.CustomerShipping.postcode = item.Receiver.PostalCode ?? "";
-            order.CustomerShipping.country_iso_code = item.Receiver.CountryCode ?? "";
-            order.CustomerShipping.phone = item.Receiver.PhoneNumber ?? order.CustomerPayment.phone;
-            order.CustomerShipping.email = item.Receiver.Email ?? order.CustomerPayment.email;
+            order.CustomerShipping.city = item.Receiver?.City ?? "";
+            order.CustomerShipping.postcode = item.Receiver?.PostalCode ?? "";
+            order.CustomerShipping.country_iso_code = item.Receiver?.CountryCode ?? "";
+            order.CustomerShipping.phone = item.Receiver?.PhoneNumber ?? order.CustomerPayment.phone;
+            order.CustomerShipping.email = item.Receiver?.Email ?? order.CustomerPayment.email;
 
             order.Positions = new List<OrderPosition>();
 
             decimal total = 0;
             decimal? maxVat = null;
             decimal? minVat = null;
-            // productsVat takes the rate of each item in turn, so after the loop it holds the last
-            // item's rate. minVat and maxVat stay null until the first item is seen.
+            // productsVat takes the rate of the first item. minVat and maxVat stay null until the
+            // first item is seen.
             decimal productsVat = 0;
 
             foreach (var product in item.Items)
@@ -753,7 +749,7 @@ namespace Broker.Platforms
                 // any additional cost. Each line adds gross price times quantity, for example 2 x
                 // 49.99 = 99.98.
                 total += pos.Price.price_gross * pos.quantity;
-                productsVat = pos.Price.vat_rate;
+                if (order.Positions.Count == 1) productsVat = pos.Price.vat_rate;
                 if (!minVat.HasValue || pos.Price.vat_rate < minVat)
                 {
                     minVat = pos.Price.vat_rate;
@@ -766,8 +762,7 @@ namespace Broker.Platforms
 
             // The tax mode decides the VAT rate used for the delivery line and the additional cost
             // line. With no items, the biggest and smallest modes give 0 and the first-product
-            // mode gives 0. The first-product mode uses productsVat, which is overwritten on every
-            // item, so it ends up holding the rate of the last item in the list.
+            // mode gives 0. The first-product mode uses productsVat, the rate of the first item.
             decimal shptax = 0;
             if(context.shipping_tax_mode == Context.ShippingTaxMode.BIGGEST_PRODUCT_TAX)
             {

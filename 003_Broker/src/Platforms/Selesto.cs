@@ -385,7 +385,7 @@ namespace Broker.Platforms
                     if (keyValuePair.Value.variants.Count() > 1)
                     {
                         resultProductListItem.id = variant.__id;
-                        resultProductListItem.model = resultProductListItem.symbol;
+                        resultProductListItem.model = keyValuePair.Value.GetCode(context.product_id_field);
                         resultProductListItem.is_variant = true;
                     }
 
@@ -719,9 +719,8 @@ namespace Broker.Platforms
             foreach (var returnItemPosition in orderReturn.products)
             {
                 // An order line matches when its id and gross price equal those of the return item
-                // and its quantity does not exceed the return count. The first matching line is
-                // used.
-                var productFormOrderForReturn = order.products.Where(x => x.id == returnItemPosition.id && x.price.currencyBrutto == returnItemPosition.value && x.quantity <= returnItemPosition.returnCount).FirstOrDefault();
+                // and its quantity is at least the return count. The first matching line is used.
+                var productFormOrderForReturn = order.products.Where(x => x.id == returnItemPosition.id && x.price.currencyBrutto == returnItemPosition.value && x.quantity >= returnItemPosition.returnCount).FirstOrDefault();
                 if (productFormOrderForReturn == null)
                     throw new Exception($"Zamówienie ({orderReturn.order._id}) nie zawiera produktu zwrotu o ID: {returnItemPosition.id}, " +
                         $"cenie brutto: {returnItemPosition.value} i ilości: {returnItemPosition.returnCount}");

@@ -61,13 +61,18 @@ namespace Broker.Platforms
             foreach (Product _product in Products)
             {
                 CommandResult _result = new CommandResult();
-                // This reads local_id.Value outside the try block. A product without a local id
-                // throws here and ends the whole batch, instead of becoming a failed result line.
-                _result.id = _product.local_id.Value;
                 _result.success = true;
 
                 try
                 {
+                    // A product without a local id becomes a failed result line.
+                    _result.id = _product.local_id.Value;
+
+                    if(string.IsNullOrWhiteSpace(_product.symbol))
+                    {
+                        throw new Exception("Pusty symbol produktu");
+                    }
+
                     // The symbol is looked up before creating anything, so a product is never
                     // created twice. Any existing product or variant with the same symbol turns
                     // this line into a failed result that lists the matches, formatted as "id" for
@@ -80,11 +85,6 @@ namespace Broker.Platforms
                             string.Join("; ", existing_products.Select(item =>
                                 item.type == ProductOrVariant.Type.product ? string.Format("{0}", item.id) :
                                     string.Format("{0} [{1}]", item.id, item.parent_id))) + ")");
-                    }
-
-                    if(string.IsNullOrWhiteSpace(_product.symbol))
-                    {
-                        throw new Exception("Pusty symbol produktu");
                     }
                     
                     if(string.IsNullOrWhiteSpace(_product.name))
@@ -214,7 +214,7 @@ namespace Broker.Platforms
                 string customerName = _order.bill_address?.name + " " + _order.bill_address?.surname;
                 if (string.IsNullOrWhiteSpace(customerName))
                 {
-                    customerName = _order.bill_address.company_name;
+                    customerName = _order.bill_address?.company_name;
                 }
                 if (!string.IsNullOrWhiteSpace(customerName))
                 {

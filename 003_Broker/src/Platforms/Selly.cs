@@ -172,13 +172,12 @@ namespace Broker.Platforms
         }
 
         /// <summary>
-        /// Advertises only availability, images, price and name, matching what
-        /// UpdateProductsCommand accepts.
+        /// Advertises only availability, price and name, matching what UpdateProductsCommand
+        /// accepts.
         /// </summary>
         public override Scope GetScope()
         {
             return Scope.Produkty_Dostępność
-                | Scope.Produkty_Zdjęcia
                 | Scope.Produkty_Cena
                 | Scope.Produkty_Nazwa;
         }

@@ -71,11 +71,10 @@ namespace Broker.Platforms
         }
 
         /// <summary>
-        /// Static caches are shared by all instances in the process and never reset, so attributes,
-        /// groups, the language and categories loaded for one shop are reused for any other shop
-        /// handled by the same process.
+        /// Each instance keeps its own shop's attributes, group, language and categories, loaded
+        /// once on first use.
         /// </summary>
-        static List<ShoperREST.Shoper.Types.Attributes.List> _attributes = null;
+        List<ShoperREST.Shoper.Types.Attributes.List> _attributes = null;
         private IEnumerable<ShoperREST.Shoper.Types.Attributes.List> attributes
         {
             get
@@ -92,7 +91,7 @@ namespace Broker.Platforms
         /// <summary>
         /// 0 means not yet resolved; the lookup runs again until a non-zero id is found.
         /// </summary>
-        static int _default_attribute_group_id = 0;
+        int _default_attribute_group_id = 0;
         int default_attribute_group_id
         {
             get
@@ -105,7 +104,7 @@ namespace Broker.Platforms
             }
         }
 
-        static int _default_lang_id = 0;
+        int _default_lang_id = 0;
         int default_lang_id
         {
             get
@@ -119,7 +118,7 @@ namespace Broker.Platforms
         }
 
 
-        static IEnumerable<Category> _categories = null;
+        IEnumerable<Category> _categories = null;
         private IEnumerable<Category> categories {
             get {
                 if (_categories == null)
@@ -572,7 +571,7 @@ namespace Broker.Platforms
                             throw new Exception("Nie znaleziono pola dodatkowego zamówienia określającego typ dokumentu sprzedaży o nazwie '" + context.want_invoice_field + "'");
                         }
 
-                        var fld_af = order.additional_fields.Where(f => f.field_id == af_id).FirstOrDefault();
+                        var fld_af = order.additional_fields?.Where(f => f.field_id == af_id).FirstOrDefault();
 
                         if (fld_af != null)
                         {
@@ -1103,10 +1102,21 @@ namespace Broker.Platforms
         }
 
         /// <summary>
-        /// Static list of variants whose price changed, filled by UpdateProductsCommand and emptied
-        /// by UpdateFinalVariantDataCommand, so the two must run in that order.
+        /// Static lists, one per shop address, of variants whose price changed, filled by
+        /// UpdateProductsCommand and emptied by UpdateFinalVariantDataCommand, so the two must run
+        /// in that order. Every use locks the lists.
         /// </summary>
-        static List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping> updated_variable_products = new List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping>();
+        static Dictionary<string, List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping>> updated_variable_products_by_shop = new Dictionary<string, List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping>>();
+        List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping> updated_variable_products
+        {
+            get
+            {
+                if (!updated_variable_products_by_shop.ContainsKey(context.endpointUrl ?? ""))
+                    updated_variable_products_by_shop[context.endpointUrl ?? ""] = new List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping>();
+                return updated_variable_products_by_shop[context.endpointUrl ?? ""];
+            }
+            set { updated_variable_products_by_shop[context.endpointUrl ?? ""] = value; }
+        }
         /// <summary>
         /// With recalculation on, each main product's price is set to its lowest positive variant
         /// price; products without such a variant keep their price. The pending list is emptied
@@ -1115,12 +1125,18 @@ namespace Broker.Platforms
         public override CommandResults UpdateFinalVariantDataCommand()
         {
             CommandResults results = new CommandResults();
+            List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping> pending;
+            lock (updated_variable_products_by_shop)
+            {
+                pending = updated_variable_products;
+                updated_variable_products = new List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping>();
+            }
 
-            if (context.recalculate_variant_prices && updated_variable_products.Any())
+            if (context.recalculate_variant_prices && pending.Any())
             {
                 List<BulkCommand> commands = new List<BulkCommand>();
 
-                var product_ids = updated_variable_products.Select(p => p.product_id).Distinct();
+                var product_ids = pending.Select(p => p.product_id).Distinct();
                 var products = restClient.GetProductsById(product_ids);
                 var variants = restClient.GetStocksById(products.SelectMany(p => p.options).Where(o => o > 0).Distinct());
                 foreach(var product in products)
@@ -1130,9 +1146,10 @@ namespace Broker.Platforms
                     decimal min_price = 0;
                     try
                     {
-                        // Min on an empty sequence throws InvalidOperationException, which leaves
-                        // min_price at 0 and skips the product.
-                        min_price = product_variants.Select(s => s.price).Where(p => p > 0M).Min();
+                        // Only own prices (price_type 1) count; the other types are the main price or
+                        // a difference to it. Min on an empty sequence throws
+                        // InvalidOperationException, which leaves min_price at 0 and skips the product.
+                        min_price = product_variants.Where(s => s.price_type == 1).Select(s => s.price).Where(p => p > 0M).Min();
                     }
                     catch(InvalidOperationException)
                     {
@@ -1174,8 +1191,6 @@ namespace Broker.Platforms
                     }
                 }
             }
-
-            updated_variable_products = new List<ShoperREST.Shoper.ShoperRESTClient.StockProductCodeMapping>();
 
             return results;
         }
@@ -1270,10 +1285,10 @@ namespace Broker.Platforms
 
                 if (update_attributes)
                 {
-                    // Updating attributes replaces the map built for the expiry date, so the
-                    // expiry value is lost when both flags are set.
-                    product_attributes = new Dictionary<string, object>();
-                    foreach (var attribute in product.attributes)
+                    // The product's attributes are added to the map built for the expiry date, so
+                    // both are sent when both flags are set.
+                    product_attributes = product_attributes ?? new Dictionary<string, object>();
+                    foreach (var attribute in product.attributes ?? new List<IdNamePair>())
                     {
                         var attribute_value = attribute.name;
                         var shop_attribute = MapProductAttributeByName(attribute.id, attribute_value);
@@ -1316,7 +1331,7 @@ namespace Broker.Platforms
                     // recalculation.
                     if(update_price && mapping_item.is_variant)
                     {
-                        updated_variable_products.Add(mapping_item);
+                        lock (updated_variable_products_by_shop) updated_variable_products.Add(mapping_item);
                     }
 
                     // Unless promo prices are protected, a price update also clears the product's

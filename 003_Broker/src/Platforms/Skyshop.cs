@@ -324,6 +324,10 @@ namespace Broker.Platforms
             {
                 throw new NotImplementedSkyshopException("producenci");
             }
+            if (update_weight)
+            {
+                throw new NotImplementedSkyshopException("wagi");
+            }
             // Only prices and stock can be written; every other requested field has already thrown
             // above, so a call asking for neither has nothing left to send and fails instead of
             // returning an empty result.

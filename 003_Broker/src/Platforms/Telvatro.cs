@@ -636,7 +636,7 @@ namespace Broker.Platforms
                 // For example, option 57 becomes -57, and GetProductsCommand reverses this with
                 // Math.Abs.
                 option_item.id = 0 - Convert.ToInt64(option.id);
-                option_item.parent_id = Convert.ToInt64(option.parent_id);
+                option_item.parent_id = Convert.ToInt64(option.product_id);
 
                 if (!String.IsNullOrWhiteSpace(option.name) && !String.IsNullOrWhiteSpace(option.value))
                 {

@@ -304,17 +304,15 @@ namespace Broker.Platforms
         }
 
         /// <summary>
-        /// This is the set of capabilities the broker reports for this platform.
+        /// This is the set of capabilities the broker reports for this platform: only what its
+        /// commands carry out (order returns, shipping numbers, order status changes and
+        /// packaging labels are not implemented).
         /// </summary>
         public override Scope GetScope()
         {
             var scopes =
                 Scope.Categories |
-                Scope.OrderReturn |
-                Scope.OrderSendingNumbers |
-                Scope.OrderStatus |
                 Scope.OrderStatuses |
-                Scope.PackagingLabels |
                 Scope.ProductList |
                 Scope.ProductQuantity |
                 Scope.ProductPrices |

@@ -296,9 +296,9 @@ namespace Broker.Platforms
                 throw new NotImplementedEasyUploader("aktualizacja krótkich opisów");
             if (update_manufacturer)
                 throw new NotImplementedEasyUploader("aktualizacja producentów");
-            // update_url is neither rejected above nor passed to the client, so a URL update
-            // request gives no exception and changes nothing. IndividualPrices and store_ids are
-            // dropped too.
+            if (update_url)
+                throw new NotImplementedEasyUploader("aktualizacja adresów URL");
+            // IndividualPrices and store_ids are not passed to the client.
             return this.client.UpdateProducts(Products, ExtendedProperties, update_name, update_desc, update_price, update_quantity, update_images, update_categories, update_weight, update_ean);
         }
 

@@ -249,34 +249,34 @@ namespace SOLVONIX
             var tmp_zip = Path.GetTempFileName();
             DownloadFile(updateDetails, tmp_zip);
 
-            if (product.processes_to_stop?.Any() == true)
-            {
-                StopProcessess(product.processes_to_stop);
-            }
-
-
-            if (product.services_to_stop?.Any() == true)
-            {
-                StopServices(product.services_to_stop);
-            }
-
-
-            if (product.processes_to_restart?.Any() == true)
-            {
-                stopped_processes_to_restart = StopProcessess(product.processes_to_restart);
-            }
-
-
-            if (product.services_to_restart?.Any() == true)
-            {
-                stopped_services_to_restart = StopServices(product.services_to_restart);
-            }
-
-
-            // extract archive content
-            Progress("Wypakowywanie archiwum...");
             try
             {
+                if (product.processes_to_stop?.Any() == true)
+                {
+                    StopProcessess(product.processes_to_stop);
+                }
+
+
+                if (product.services_to_stop?.Any() == true)
+                {
+                    StopServices(product.services_to_stop);
+                }
+
+
+                if (product.processes_to_restart?.Any() == true)
+                {
+                    stopped_processes_to_restart = StopProcessess(product.processes_to_restart);
+                }
+
+
+                if (product.services_to_restart?.Any() == true)
+                {
+                    stopped_services_to_restart = StopServices(product.services_to_restart);
+                }
+
+
+                // extract archive content
+                Progress("Wypakowywanie archiwum...");
                 using (var zip = ZipFile.OpenRead(tmp_zip))
                 {
                     CheckFilesAreWritable(zip, product_dir);
@@ -299,6 +299,7 @@ namespace SOLVONIX
                 {
                     StartProcesses(stopped_processes_to_restart);
                 }
+                File.Delete(tmp_zip);
             }
         }
 
@@ -312,8 +313,8 @@ namespace SOLVONIX
 
                 File.WriteAllText(after_install_path,
                         "@echo off\r\n" +
-                        "icacls %1 /grant Wszyscy:(OI)(CI)F /T\r\n" +
-                        "icacls %1 /grant Everyone:(OI)(CI)F /T\r\n"
+                        "icacls %1 /grant Wszyscy:(OI)(CI)RX /T\r\n" +
+                        "icacls %1 /grant Everyone:(OI)(CI)RX /T\r\n"
                     );
 
                 var proc = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
@@ -496,7 +497,7 @@ namespace SOLVONIX
                     if (svc.Status.HasFlag(ServiceControllerStatus.Stopped))
                     {
                         svc.Start();
-                        svc.WaitForStatus(ServiceControllerStatus.Running);
+                        svc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMinutes(2));
                     }
                 }
 

@@ -395,17 +395,13 @@ namespace MeldaRo.MeldaRo
                     symbol = code
                 }));
 
-                // Options found by code are merged into the static option cache, keyed by the
-                // parent of the first option on the page, and only ids not already cached are
-                // added.
+                // Options found by code are merged into the static option cache of the parent of
+                // the first option on the page, once that parent's whole option list is cached, and
+                // only ids not already cached are added.
                 if (optionsRes.Any())
                 {
                     long productId = Convert.ToInt64(optionsRes.First().product_id);
-                    if (!GetProductOptionsListCache.ContainsKey(productId))
-                    {
-                        GetProductOptionsListCache[productId] = optionsRes;
-                    }
-                    else
+                    if (GetProductOptionsListCache.ContainsKey(productId))
                     {
                         foreach (var option in optionsRes)
                         {
@@ -445,7 +441,7 @@ namespace MeldaRo.MeldaRo
             else
             {
                 // Without a price, the tax marked is_default = "1" in the shop is used.
-                tax_id = Convert.ToInt32(taxes.Where(t => t.is_default == "1").FirstOrDefault().id ?? "0");
+                tax_id = Convert.ToInt32(taxes.Where(t => t.is_default == "1").FirstOrDefault()?.id ?? "0");
             }
 
             // Any existing product or option with the same symbol stops creation. Options are
@@ -535,7 +531,7 @@ namespace MeldaRo.MeldaRo
                     // Wholesale and old prices come from ExtendedPrices/IndividualPrice entries
                     // whose mark equals the configured mark. The value is parsed with the current
                     // culture, and a mark that is absent leaves the field unspecified.
-                    var price_wholesale_a_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_a)?.FirstOrDefault()?.Element("price")?.Value;
+                    var price_wholesale_a_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_a)?.FirstOrDefault()?.Element("price")?.Value;
                     decimal? price_wholesale_a = price_wholesale_a_str != null ? (decimal?)Convert.ToDecimal(price_wholesale_a_str) : null;
                     if (price_wholesale_a != null)
                     {
@@ -545,7 +541,7 @@ namespace MeldaRo.MeldaRo
                 }
                 if (!string.IsNullOrEmpty(context.price_wholesale_b))
                 {
-                    var price_wholesale_b_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_b)?.FirstOrDefault()?.Element("price")?.Value;
+                    var price_wholesale_b_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_b)?.FirstOrDefault()?.Element("price")?.Value;
                     decimal? price_wholesale_b = price_wholesale_b_str != null ? (decimal?)Convert.ToDecimal(price_wholesale_b_str) : null;
                     if (price_wholesale_b != null)
                     {
@@ -555,7 +551,7 @@ namespace MeldaRo.MeldaRo
                 }
                 if (!string.IsNullOrEmpty(context.price_wholesale_c))
                 {
-                    var price_wholesale_c_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_c)?.FirstOrDefault()?.Element("price")?.Value;
+                    var price_wholesale_c_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_c)?.FirstOrDefault()?.Element("price")?.Value;
                     decimal? price_wholesale_c = price_wholesale_c_str != null ? (decimal?)Convert.ToDecimal(price_wholesale_c_str) : null;
                     if (price_wholesale_c != null)
                     {
@@ -567,7 +563,7 @@ namespace MeldaRo.MeldaRo
                 // old_price the promotion set.
                 if (!string.IsNullOrEmpty(context.price_old))
                 {
-                    var price_old_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_old)?.FirstOrDefault()?.Element("price")?.Value;
+                    var price_old_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_old)?.FirstOrDefault()?.Element("price")?.Value;
                     decimal? price_old = price_old_str != null ? (decimal?)Convert.ToDecimal(price_old_str) : null;
                     if (price_old != null)
                     {
@@ -944,13 +940,13 @@ namespace MeldaRo.MeldaRo
                 if (promo)
                 {
                     // The price is rounded to 2 decimals in the shop's price mode. With
-                    // net_price_recalculation it is replaced by the gross price at 6 decimals,
-                    // even when the shop works on net prices.
+                    // net_price_recalculation it is recalculated at 6 decimals: the gross price from
+                    // the net one, or in a shop on net prices the net price from the gross one.
                     price = Math.Round(context.prices_brutto ? product.PromoPrice.price_gross : product.PromoPrice.price_net, 2);
                     if (context.net_price_recalculation)
                     {
-                        product.PromoPrice.FromNetToGross(6);
-                        price = Math.Round(product.PromoPrice.price_gross, 6);
+                        if (context.prices_brutto) product.PromoPrice.FromNetToGross(6); else product.PromoPrice.FromGrossToNet(6);
+                        price = Math.Round(context.prices_brutto ? product.PromoPrice.price_gross : product.PromoPrice.price_net, 6);
                     }  
                     request.old_price = Convert.ToDouble(context.prices_brutto ? product.Price.price_gross : product.Price.price_net);
                     request.old_priceSpecified = true;
@@ -960,8 +956,8 @@ namespace MeldaRo.MeldaRo
                     price = Math.Round(context.prices_brutto ? product.Price.price_gross : product.Price.price_net, 2);
                     if (context.net_price_recalculation)
                     {
-                        product.Price.FromNetToGross(6);
-                        price = Math.Round(product.Price.price_gross, 6);
+                        if (context.prices_brutto) product.Price.FromNetToGross(6); else product.Price.FromGrossToNet(6);
+                        price = Math.Round(context.prices_brutto ? product.Price.price_gross : product.Price.price_net, 6);
                     }
                     // Sending 0 while specified clears a crossed-out price left over from an
                     // earlier promotion.
@@ -987,7 +983,7 @@ namespace MeldaRo.MeldaRo
                 // Single() requires the option to be present exactly once in the parent's cached
                 // list.
                 options.Where(o => o.id == option_id.ToString()).Single().price = price.ToString().Replace(',', '.');
-                min = options.Where(o => Convert.ToDecimal(o.price, System.Globalization.CultureInfo.InvariantCulture) > 0).Min(o => Convert.ToDecimal(string.IsNullOrEmpty(o.price) ? "0" : o.price, System.Globalization.CultureInfo.InvariantCulture));
+                min = options.Where(o => !string.IsNullOrEmpty(o.price) && Convert.ToDecimal(o.price, System.Globalization.CultureInfo.InvariantCulture) > 0).Min(o => Convert.ToDecimal(string.IsNullOrEmpty(o.price) ? "0" : o.price, System.Globalization.CultureInfo.InvariantCulture));
 
                 //gdy ceny opcji są różne - produkt główny nie jest wyświetlany w sklepie, jest tylko opcjami, dlatego należy ustawić mu cenę najniższą, żeby wyświetlał się jako produkt główny
                 // dlatego należy ustawić parent_product też na najtańszej cenie; 
@@ -1134,7 +1130,7 @@ namespace MeldaRo.MeldaRo
                 {
                     if (!string.IsNullOrEmpty(context.price_wholesale_a))
                     {
-                        var price_wholesale_a_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_a)?.FirstOrDefault()?.Element("price")?.Value;
+                        var price_wholesale_a_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_a)?.FirstOrDefault()?.Element("price")?.Value;
                         decimal? price_wholesale_a = price_wholesale_a_str != null ? (decimal?)Convert.ToDecimal(price_wholesale_a_str) : null;
                         if (price_wholesale_a != null)
                         {
@@ -1144,7 +1140,7 @@ namespace MeldaRo.MeldaRo
                     }
                     if (!string.IsNullOrEmpty(context.price_wholesale_b))
                     {
-                        var price_wholesale_b_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_b)?.FirstOrDefault()?.Element("price")?.Value;
+                        var price_wholesale_b_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_b)?.FirstOrDefault()?.Element("price")?.Value;
                         decimal? price_wholesale_b = price_wholesale_b_str != null ? (decimal?)Convert.ToDecimal(price_wholesale_b_str) : null;
                         if (price_wholesale_b != null)
                         {
@@ -1154,7 +1150,7 @@ namespace MeldaRo.MeldaRo
                     }
                     if (!string.IsNullOrEmpty(context.price_wholesale_c))
                     {
-                        var price_wholesale_c_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_c)?.FirstOrDefault()?.Element("price")?.Value;
+                        var price_wholesale_c_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_wholesale_c)?.FirstOrDefault()?.Element("price")?.Value;
                         decimal? price_wholesale_c = price_wholesale_c_str != null ? (decimal?)Convert.ToDecimal(price_wholesale_c_str) : null;
                         if (price_wholesale_c != null)
                         {
@@ -1164,7 +1160,7 @@ namespace MeldaRo.MeldaRo
                     }
                     if (!string.IsNullOrEmpty(context.price_old))
                     {
-                        var price_old_str = product.ExtendedProperties.Element("ExtendedPrices").Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_old)?.FirstOrDefault()?.Element("price")?.Value;
+                        var price_old_str = product.ExtendedProperties.Element("ExtendedPrices")?.Elements("IndividualPrice").Where(ip => ip.Element("mark").Value == context.price_old)?.FirstOrDefault()?.Element("price")?.Value;
                         decimal? price_old = price_old_str != null ? (decimal?)Convert.ToDecimal(price_old_str) : null;
                         if (price_old != null)
                         {
@@ -1206,7 +1202,7 @@ namespace MeldaRo.MeldaRo
                         foreach (var currency_price in context.currency_prices)
                         {
                             var price_str = product.ExtendedProperties
-                                .Element("ExtendedPrices")
+                                .Element("ExtendedPrices")?
                                 .Elements("IndividualPrice")
                                 .Where(ip => ip.Element("mark").Value.ToLower() == currency_price.ToLower())?
                                 .FirstOrDefault()?

@@ -167,6 +167,9 @@ namespace Broker.Tests.Allegro
             Assert.Equal(8m, created.Price.vat_rate);
             Assert.Equal(19.99m, created.Price.price_gross);
             Assert.Equal("Istnieje już oferta o ExternalId = 'KUB-300': 7700000001", results[1].message);
+            var unchecked_results = Connector("stale").CreateProductsCommand(products, null, null, null).Results;
+            Assert.Equal(new[] { 11L, 12L }, unchecked_results.Select(r => r.id));
+            Assert.All(unchecked_results, r => Assert.StartsWith("Nie udało się sprawdzić produktu w sklepie: (401)", r.message));
         }
 
         [Fact]
@@ -217,6 +220,16 @@ namespace Broker.Tests.Allegro
             Assert.Equal(2, Connector(tokens[0]).GetProductsListCommand(0, false).ProductListItem.Count);
             var ex = Assert.Throws<Exception>(() => ((Platforms.Allegro)Connector()).RefreshToken());
             Assert.Equal("(400) invalid_grant: Invalid refresh token: R1", ex.Message);
+        }
+
+        [Fact]
+        public void RefreshWithoutTokensInMemoryUsesTheStoredOnes()
+        {
+            File.WriteAllText(SOLVONIX_Broker.Settings.FilePath, JObject.FromObject(new { AllegroApiUrl = host.Url("allegro"), AllegroClientId = "app1", AllegroClientSecret = "S3CRET" }).ToString());
+            var allegro = (Platforms.Allegro)BrokerProxy.BrokerProxyFactory(StorePlatform.Allegro);
+            Connector();
+
+            Assert.Equal(2, allegro.RefreshToken().Length);
         }
 
         [Fact]

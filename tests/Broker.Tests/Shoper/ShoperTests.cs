@@ -17,7 +17,8 @@ namespace Broker.Tests.Shoper
         readonly StubHost host;
         readonly SettingsFile settings = new SettingsFile();
 
-        // Starts the shop stand-in with two orders (one paid) and two products, one of them with two variants.
+        // Starts the shop stand-in with two orders (one paid), two products, one of them with two variants at their own
+        // price and one with a difference to the main price, and the attribute Termin.
         public ShoperTests()
         {
             Write("clients", @"[{""client_id"": ""api"", ""client_secret"": ""tajne""}]");
@@ -39,7 +40,12 @@ namespace Broker.Tests.Shoper
             Write("product-stocks", @"[{""stock_id"": 11, ""product_id"": 1, ""code"": ""KUB-1"", ""ean"": ""5901234123457"", ""active"": 1, ""stock"": 10, ""price"": 61.5, ""options"": []},
                 {""stock_id"": 21, ""product_id"": 2, ""code"": ""KOS"", ""active"": 1, ""stock"": 0, ""price"": 100, ""options"": []},
                 {""stock_id"": 22, ""product_id"": 2, ""code"": ""KOS-S"", ""active"": 1, ""stock"": 2, ""price"": 80, ""price_type"": 1, ""extended"": 1, ""options"": {""1"": 1}},
-                {""stock_id"": 23, ""product_id"": 2, ""code"": ""KOS-M"", ""active"": 1, ""stock"": 3, ""price"": 90, ""price_type"": 1, ""extended"": 1, ""options"": {""1"": 2}}]");
+                {""stock_id"": 23, ""product_id"": 2, ""code"": ""KOS-M"", ""active"": 1, ""stock"": 3, ""price"": 90, ""price_type"": 1, ""extended"": 1, ""options"": {""1"": 2}},
+                {""stock_id"": 24, ""product_id"": 2, ""code"": ""KOS-L"", ""active"": 1, ""stock"": 1, ""price"": 5, ""price_type"": 2, ""extended"": 1, ""options"": {""1"": 3}}]");
+            Write("additional-fields", @"[{""field_id"": 4, ""locate"": 112, ""type"": 5, ""translations"": {""pl_PL"": {""name"": ""Faktura""}}}]");
+            Write("languages", @"[{""lang_id"": 1, ""locale"": ""pl_PL""}]");
+            Write("attribute-groups", @"[{""attribute_group_id"": 1, ""name"": ""Atrybuty"", ""lang_id"": 1}]");
+            Write("attributes", @"[{""attribute_id"": 1, ""attribute_group_id"": 1, ""name"": ""Termin"", ""type"": 0}]");
             Write("product-images", @"[{""gfx_id"": 1, ""product_id"": 1, ""unic_name"": ""abc"", ""extension"": ""png"", ""content"": ""iVBORw0KGgo=""}]");
             Write("categories", @"[{""category_id"": 1, ""translations"": {""pl_PL"": {""name"": ""Kuchnia""}}}, {""category_id"": 2, ""parent_id"": 1, ""translations"": {""pl_PL"": {""name"": ""Kubki""}}}]");
             host = new StubHost(0, data);
@@ -51,14 +57,27 @@ namespace Broker.Tests.Shoper
             File.WriteAllText(Path.Combine(data, "shoper", name + ".json"), json);
         }
 
-        BrokerProxy Connector(string password = "tajne", bool recalculate = false)
+        BrokerProxy Connector(string password = "tajne", bool recalculate = false, StubHost shop = null, JObject more = null)
         {
-            File.WriteAllText(SOLVONIX_Broker.Settings.FilePath, new JObject
+            var values = new JObject
             {
-                ["ShoperUrl"] = host.Url("shoper"), ["ShoperUser"] = "api", ["ShoperPassword"] = password,
+                ["ShoperUrl"] = (shop ?? host).Url("shoper"), ["ShoperUser"] = "api", ["ShoperPassword"] = password,
                 ["ShoperRequestRate"] = "60000", ["ShoperRecalculateVariantPrices"] = recalculate ? "true" : "false",
-            }.ToString());
+            };
+            values.Merge(more ?? new JObject());
+            File.WriteAllText(SOLVONIX_Broker.Settings.FilePath, values.ToString());
             return BrokerProxy.BrokerProxyFactory(StorePlatform.Shoper);
+        }
+
+        // Reads a resource from the shop stand-in as the shop keeps it.
+        static JToken Stored(StubHost shop, string resource)
+        {
+            using (var web = new System.Net.WebClient())
+            {
+                var login = JObject.Parse(web.UploadString(shop.Url("shoper") + "webapi/rest/auth", "client_id=api&client_secret=tajne"));
+                web.Headers["Authorization"] = "Bearer " + login["access_token"];
+                return JToken.Parse(web.DownloadString(shop.Url("shoper") + "webapi/rest/" + resource));
+            }
         }
 
         public void Dispose()
@@ -88,9 +107,10 @@ namespace Broker.Tests.Shoper
         [Fact]
         public void OrdersCarryPositionsCustomerPaymentAndShipping()
         {
-            var order = Connector().GetOrdersCommand(new List<long> { 1 }, null).Orders.Single();
+            var order = Connector(more: new JObject { ["ShoperWantInvoiceField"] = "Faktura" }).GetOrdersCommand(new List<long> { 1 }, null).Orders.Single();
 
             Assert.Equal("Polna 1", order.CustomerPayment.address);
+            Assert.False(order.want_invoice);
             Assert.Equal("Przelew (#1)", order.payment_method);
             var product = order.Positions[0];
             Assert.Equal(new object[] { "KUB-1", 2m, 61.5m, 50m }, new object[] { product.symbol, product.quantity, product.Price.price_gross, product.Price.price_net });
@@ -165,8 +185,8 @@ namespace Broker.Tests.Shoper
             var list = shop.GetProductsListCommand(0, false).ProductListItem;
             var products = shop.GetProductsCommand(new List<long> { 11 }, new List<long> { 22 }, true, true, 0).Products;
 
-            Assert.Equal(new[] { "KUB-1", "KOS", "KOS-S", "KOS-M" }, list.Select(p => p.symbol));
-            Assert.Equal(new[] { false, false, true, true }, list.Select(p => p.is_variant));
+            Assert.Equal(new[] { "KUB-1", "KOS", "KOS-S", "KOS-M", "KOS-L" }, list.Select(p => p.symbol));
+            Assert.Equal(new[] { false, false, true, true, true }, list.Select(p => p.is_variant));
             var mug = products.Single(p => p.id == 11);
             Assert.Equal(new object[] { "Kubek", "Kubek 300 ml", "5901234123457", 10m, 50m }, new object[] { mug.name, mug.description, mug.ean, mug.quantity, mug.Price.price_net });
             Assert.Equal(Convert.FromBase64String("iVBORw0KGgo="), mug.images.Single());
@@ -224,10 +244,36 @@ namespace Broker.Tests.Shoper
 
             shop.UpdateProductsCommand(new List<Product> { new Product { local_id = 1, symbol = "KOS-M", Price = new Price { price_gross = 70, vat_rate = 23 } } },
                 null, null, false, false, true, false, false, false, false, false, false, false, false, false, false, null);
+            using (var other = new StubHost(0, data))
+            {
+                Connector(recalculate: true, shop: other).UpdateFinalVariantDataCommand();
+                Assert.Equal(100m, Connector(shop: other).GetProductsCommand(new List<long> { 21 }, new List<long>(), false, false, 0).Products.Single().Price.price_gross);
+            }
             shop.UpdateFinalVariantDataCommand();
 
             var main = shop.GetProductsCommand(new List<long> { 21 }, new List<long>(), false, false, 0).Products.Single();
             Assert.Equal(70m, main.Price.price_gross);
+        }
+
+        [Fact]
+        public void AttributesAndExpiryDateGoToTheProductOfTheirOwnShop()
+        {
+            var supplies = @"{""Supplies"": {""supplies"": [{""quantity"": 1, ""expiration_date"": ""2030-01-31""}, {""quantity"": 0, ""expiration_date"": ""2029-01-31""}]}}";
+            var results = Connector(more: new JObject { ["ShoperExpiryDateAttribute"] = "Termin" }).UpdateProductsCommand(new List<Product>
+            {
+                new Product { local_id = 1, symbol = "KUB-1", quantity = 3, ExtendedProperties_Json = supplies, attributes = new List<IdNamePair> { new IdNamePair("Kolor", "biały") } },
+                new Product { local_id = 2, symbol = "KOS-S", quantity = 1 },
+            }, null, null, false, false, false, true, false, false, false, false, false, true, false, false, false, null).Results;
+
+            Assert.Equal(new[] { true, true }, results.Select(r => r.success));
+            var kub = Stored(host, "products/1")["attributes"];
+            Assert.Equal(new[] { "2030-01-31", "biały" }, new[] { (string)kub["1"], (string)kub["2"] });
+            using (var other = new StubHost(0, data))
+            {
+                Connector(shop: other).UpdateProductsCommand(new List<Product> { new Product { local_id = 1, symbol = "KUB-1", attributes = new List<IdNamePair> { new IdNamePair("Kolor", "czarny") } } },
+                    null, null, false, false, false, false, false, false, false, false, false, true, false, false, false, null);
+                Assert.Contains("Kolor", Stored(other, "attributes")["list"].Select(a => (string)a["name"]));
+            }
         }
 
         [Fact]

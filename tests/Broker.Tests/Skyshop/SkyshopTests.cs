@@ -145,6 +145,8 @@ namespace Broker.Tests.Skyshop
             var products = Connector().GetProductsCommand(new List<long> { 1, 2 }, new List<long> { 21 }, false, false, 0).Products;
             Assert.Equal(new[] { 33.5m, 42m }, products.Select(p => p.Price.price_gross));
             Assert.Equal(new decimal?[] { 7, 9 }, products.Select(p => p.quantity));
+            Assert.Contains("wagi", Assert.ThrowsAny<Exception>(() => Connector().UpdateProductsCommand(new List<Product> { Update(8, "KUB-1", null, 1, 1) },
+                null, null, false, false, true, false, false, false, true, false, false, false, false, false, false, null)).Message);
         }
 
         [Fact]

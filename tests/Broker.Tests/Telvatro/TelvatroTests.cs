@@ -44,8 +44,9 @@ namespace Broker.Tests.Telvatro
             write("taxes", "[{'id': 1, 'vat': 23, 'is_default': '1'}, {'id': 2, 'vat': 8, 'is_default': '0'}]");
             write("products", @"[{'id': 1, 'code': 'A-1', 'name': 'Kubek', 'price': 8.13, 'price_brutto': 10, 'vat': 23, 'stock': 5, 'active': '1', 'man_code': '590'},
                 {'id': 2, 'code': 'K', 'name': 'Koszulka', 'price': 24.39, 'price_brutto': 30, 'vat': 23, 'stock': 0, 'active': '1'}]");
-            write("options", @"[{'id': 21, 'product_id': 2, 'parent_id': 2, 'code': 'K-S', 'name': 'Rozmiar', 'value': 'S', 'price': '33', 'image_id': 2},
-                {'id': 22, 'product_id': 2, 'parent_id': 2, 'code': 'K-M', 'name': 'Rozmiar', 'value': 'M', 'price': '35'}]");
+            write("options", @"[{'id': 21, 'product_id': 2, 'parent_id': 20, 'code': 'K-S', 'name': 'Rozmiar', 'value': 'S', 'price': '33', 'image_id': 2},
+                {'id': 22, 'product_id': 2, 'parent_id': 20, 'code': 'K-M', 'name': 'Rozmiar', 'value': 'M', 'price': '35'},
+                {'id': 23, 'product_id': 2, 'parent_id': 20, 'code': '', 'name': 'Rozmiar', 'value': 'XL', 'price': ''}]");
             write("images", "[{'id': 1, 'product_id': 1, 'image': 'AQI=', 'is_default': '1'}, {'id': 2, 'product_id': 2, 'image': 'AwQ=', 'is_default': '1'}]");
             write("currencies", "[{'id': 1, 'name': 'EUR'}]");
             write("categories", "[{'id': 1, 'name': 'Kuchnia', 'parent_id': ''}, {'id': 3, 'name': 'Kubki', 'parent_id': 1}]");
@@ -134,6 +135,7 @@ namespace Broker.Tests.Telvatro
             var products = telvatro.GetProductsCommand(new List<long> { 1 }, new List<long> { -21 }, true, true, 0).Products;
 
             Assert.Equal(new[] { "1:A-1", "2:K", "-21:K-S", "-22:K-M" }, list.Select(p => p.id + ":" + p.symbol));
+            Assert.Equal(new long?[] { 0, 0, 2, 2 }, list.Select(p => p.parent_id));
             Assert.Equal("Koszulka (Rozmiar: S)", list[2].name);
             Assert.Equal(new byte[] { 1, 2 }, products[0].images.Single());
             Assert.Equal(5m, products[0].quantity);
@@ -153,7 +155,7 @@ namespace Broker.Tests.Telvatro
             var created = telvatro.CreateProductsCommand(new List<Product>
             {
                 new Product { local_id = 1, symbol = "C-3", name = "Miska", enabled = true, quantity = 2, Price = new Price { price_gross = 12.3m, vat_rate = 8 }, categories = new List<int> { 3, 1 },
-                    manufacturer = "Ikea", images = new List<byte[]> { new byte[] { 5, 6 } } },
+                    manufacturer = "Ikea", images = new List<byte[]> { new byte[] { 5, 6 } }, ExtendedProperties = new XElement("ExtendedProperties") },
                 new Product { local_id = 2, symbol = "K-M", name = "Koszulka M", Price = new Price { price_gross = 1, vat_rate = 23 } },
             }, null, null, null);
             var updated = telvatro.UpdateProductsCommand(new List<Product>
@@ -175,6 +177,7 @@ namespace Broker.Tests.Telvatro
             reader.GetProductsListCommand(0, false);
             var options = reader.GetProductsCommand(new List<long>(), new List<long> { -22 }, false, false, 0).Products;
             Assert.Equal(40m, options.Single().Price.price_gross);
+            Assert.Equal(33m, reader.GetProductsCommand(new List<long> { 2 }, new List<long>(), false, false, 0).Products.Single().Price.price_gross);
         }
 
         [Fact]

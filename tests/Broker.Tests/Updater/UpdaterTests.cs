@@ -69,6 +69,8 @@ namespace Broker.Tests.Updater
                 }, url);
                 Assert.True(inside ? error == null : ((string)error).Contains("Nieprawidłowa ścieżka pliku w archiwum"), (string)error);
                 Assert.Equal(inside, File.Exists(Path.Combine(product.Dir, entry)));
+                // the permission script cannot start under Mono and stays behind: users may read and run, not change
+                if (inside) Assert.DoesNotContain(":(OI)(CI)F", File.ReadAllText(Path.Combine(product.Dir, "after-install.cmd")));
             }
         }
 

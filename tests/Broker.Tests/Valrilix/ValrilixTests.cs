@@ -164,6 +164,10 @@ namespace Broker.Tests.Valrilix
             Assert.Equal(new[] { 61.50m, 49.20m }, mug.OptionsList.Select(o => o.PriceGross));
             Assert.False(results[1].success);
             Assert.Contains("Nie znaleziono wariantu o EAN = '5900000000099'", results[1].message);
+            var renamed = Connector().UpdateProductsCommand(new List<Product> { new Product { local_id = 3, symbol = "TAL", name = "Talerz głęboki" } },
+                null, null, true, false, false, false, false, false, false, false, false, false, false, false, false, null).Results.Single();
+            Assert.True(renamed.success, renamed.message);
+            Assert.Equal("Talerz głęboki", Stored("TAL").Name);
         }
 
         [Fact]
