@@ -43,6 +43,7 @@ namespace Broker.Tests.Shoper
                 {""stock_id"": 23, ""product_id"": 2, ""code"": ""KOS-M"", ""active"": 1, ""stock"": 3, ""price"": 90, ""price_type"": 1, ""extended"": 1, ""options"": {""1"": 2}},
                 {""stock_id"": 24, ""product_id"": 2, ""code"": ""KOS-L"", ""active"": 1, ""stock"": 1, ""price"": 5, ""price_type"": 2, ""extended"": 1, ""options"": {""1"": 3}}]");
             Write("additional-fields", @"[{""field_id"": 4, ""locate"": 112, ""type"": 5, ""translations"": {""pl_PL"": {""name"": ""Faktura""}}}]");
+            Write("specialoffers", @"[{""promo_id"": 1, ""product_id"": 1}, {""promo_id"": 2, ""product_id"": 2}]");
             Write("languages", @"[{""lang_id"": 1, ""locale"": ""pl_PL""}]");
             Write("attribute-groups", @"[{""attribute_group_id"": 1, ""name"": ""Atrybuty"", ""lang_id"": 1}]");
             Write("attributes", @"[{""attribute_id"": 1, ""attribute_group_id"": 1, ""name"": ""Termin"", ""type"": 0}]");
@@ -102,6 +103,7 @@ namespace Broker.Tests.Shoper
             Assert.Equal("Jan Nowak (jan@example.com)", all[1].customer_name);
             Assert.Equal(138m, all[1].total);
             Assert.Equal(new[] { 2L }, limited.Select(o => o.id));
+            Assert.Equal(2, shop.GetOrderListCommand(null, new List<string> { "1", "2" }, 0).Orders.Count);
         }
 
         [Fact]
@@ -235,6 +237,7 @@ namespace Broker.Tests.Shoper
             Assert.Equal(new[] { "1:True", "2:False" }, results.Select(r => r.id + ":" + r.success));
             var read = shop.GetProductsCommand(new List<long> { 11 }, new List<long>(), false, false, 0).Products.Single();
             Assert.Equal(new object[] { "Kubek duży", "5900000000028", 7m, 55.5m, 8m }, new object[] { read.name, read.ean, read.quantity, read.Price.price_gross, read.Price.vat_rate });
+            Assert.Equal(new[] { 2 }, Stored(host, "specialoffers")["list"].Select(o => (int)o["promo_id"]));
         }
 
         [Fact]

@@ -35,7 +35,8 @@ namespace Broker.Tests.Valrilix
                  ""Payment"": {""PaymentId"": 5, ""Name"": ""Pobranie""}, ""Delivery"": {""DeliveryId"": 8, ""Name"": ""Paczkomat""},
                  ""Items"": [{""Name"": ""Talerz"", ""SKU"": ""TAL"", ""ProductId"": 11, ""Quantity"": 1, ""UnitPriceGross"": 21.60, ""TotalPriceGross"": 21.60, ""TaxRate"": 8}]},
                 {""OrderId"": 503, ""StateId"": 1, ""CreatedOn"": ""2026-12-03T10:00:00"", ""ShipmentPriceGross"": 12.30, ""ShipmentTaxRate"": 23,
-                 ""Payment"": {""PaymentId"": 4, ""Name"": ""Przelew""}, ""Delivery"": {""DeliveryId"": 7, ""Name"": ""Kurier""}, ""Items"": []}]");
+                 ""Payment"": {""PaymentId"": 4, ""Name"": ""Przelew""}, ""Delivery"": {""DeliveryId"": 7, ""Name"": ""Kurier""}, ""Items"": []},
+                {""OrderId"": 504, ""StateId"": 4, ""CreatedOn"": ""2026-12-04T10:00:00"", ""Payment"": {""PaymentId"": 4, ""Name"": ""Przelew""}, ""Items"": []}]");
             Write("products", @"[
                 {""ProductId"": 10, ""Name"": ""Kubek"", ""BaseSKU"": ""KUB"", ""OptionsList"": [
                     {""OptionId"": 100, ""ProductId"": 10, ""SKU"": ""KUB-R"", ""EAN"": ""5900000000011"", ""PriceGross"": 61.50, ""Stock"": 4},
